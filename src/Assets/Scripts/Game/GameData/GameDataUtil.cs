@@ -1,0 +1,63 @@
+using System;
+using UnityEngine;
+
+public class GameDataUtil
+{
+    public static Texture2D[] m_ttTexture2Ds = new Texture2D[3];
+
+    //기록저장 used call from GameUiResultPage.cs
+    public static BetterList<float[]> m_listPushData = new BetterList<float[]>();
+
+    public static String[] _m_colors = new String[]{
+          "5A5A5AFF",
+          "B04D9AFF",
+          "40FF00FF",
+          "FF4500FF",
+          "FFA500FF",
+          "000000FF",
+          "FF001FFF",
+          "688EF0FF",
+          "FFFFFFFF",          
+          "FFFFFF64",          
+          "E433E5FF",
+          "00000000"   
+        };
+    // 텍스트 색생
+    public static String[] TextColor = new String[]{
+        "FF001FFF",
+        "FFFFFFFF",
+        "464545FF",
+        "D1D1D1FF",
+        "00000000",
+        "61B0FFFF",
+        "FFA922FF",
+        "79C12FFF"
+    };
+    
+    public static String[] _sArrColor = new String[]{
+        "FFFFFFFF",
+        "3F8A4AFF",
+        "3F8A4A46"
+    };
+
+    public static void DataReset()
+    { 
+        for (int i = 0; i < m_ttTexture2Ds.Length; i++)
+        {
+            UnityEngine.Object.Destroy(m_ttTexture2Ds[i]);
+            m_ttTexture2Ds[i] = null; 
+        }
+        m_listPushData.Clear();
+    }
+
+    public static Color HexToColor(string hex)
+    {
+        byte r = byte.Parse(hex.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+        byte g = byte.Parse(hex.Substring(2, 2), System.Globalization.NumberStyles.HexNumber);
+        byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
+        byte a = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
+
+        return new Color32(r, g, b, a);
+    } 
+   
+}
