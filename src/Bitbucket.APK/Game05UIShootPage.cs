@@ -301,7 +301,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         //클릭한 위치로부터 2d 레이어에 표시된 gameObject의 모든 정보를 받아옵니다.
         var cam = Camera.main;
 
-        GameObject[] gos = TalraLiaObjectManager.GetClickedObject2Ds(new Vector2(fPointX, fPointY), cam);
+        GameObject[] gos = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), cam);
 
         float fScaleRatio = (m_tfCanvas.rect.width / Screen.width);
 

@@ -419,7 +419,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 			Singleton<GameRankManager>.Instance.SortRank();
 			return;
 		}
-		List<float[]> m_listPushData = GameDataUtil.m_listPushData;
+		BetterList<float[]> m_listPushData = GameDataUtil.m_listPushData;
 		JObject parameter = new JObject
 		{
 			{

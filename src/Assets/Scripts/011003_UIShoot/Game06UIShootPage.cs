@@ -265,7 +265,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
         else
             return "";
 
-        GameObject[] goClickObject = TalraLiaObjectManager.GetClickedObject2Ds(new Vector2(fPointX, fPointY), Camera.main);
+        GameObject[] goClickObject = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
         float fSe = (float)m_tfCanvas.rect.width / Screen.width;
         // 총알 생성
 

@@ -571,7 +571,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
             return null;
         }
 
-        GameObject newObject = Instantiate(prefab);
+        GameObject newObject = UnityEngine.Object.Instantiate(prefab);
         GameObject DefaultObject = m_goScrollView.transform.GetChild(0).GetChild(0).gameObject;
 
         newObject.AddComponent<BoxCollider2D>();
