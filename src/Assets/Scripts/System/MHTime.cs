@@ -12,6 +12,7 @@ public class MHTime : Singleton<MHTime>
     private double m_dClock;
     private double m_dStart;
     private double m_dEnd;
+    private double m_dStop;
     private bool m_bIsCount;
 
     public void StartA()
@@ -32,9 +33,19 @@ public class MHTime : Singleton<MHTime>
         m_bIsCount = true;
     }
 
+    // 카운트다운과 스톱워치를 멈춘다 (남은 시간은 그대로)
     public void StopCount()
     {
+        if (m_bIsCount)
+        {
+            m_dStop = m_dClock;
+        }
         m_bIsCount = false;
+    }
+
+    private double Now()
+    {
+        return m_bIsCount ? m_dClock : m_dStop;
     }
 
     // 남은 시간이 있으면 true
@@ -46,15 +57,15 @@ public class MHTime : Singleton<MHTime>
 
     public bool Count(ref TimeSpan elapsed, ECountType type)
     {
-        double left = m_dEnd - m_dClock;
+        double left = m_dEnd - Now();
         elapsed = TimeSpan.FromSeconds(Math.Max(0, left));
-        return m_bIsCount && left > 1e-9;
+        return left > 1e-9;
     }
 
     // CountSet 이후 지난 시간 (ms)
     public float GetStopWatchElapsed()
     {
-        return (float)Math.Round((m_dClock - m_dStart) * 1000);
+        return (float)Math.Round((Now() - m_dStart) * 1000);
     }
 
     // ms -> {시, 분, 초}
