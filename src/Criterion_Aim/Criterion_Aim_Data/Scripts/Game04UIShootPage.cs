@@ -372,7 +372,6 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
             else if (goOriginObj.name.Contains("TargetPlate"))
             {
                 Game04DataPlayer.fHitBullet++; 
-                Game04DataPlayer.fHitBullet++;
                 GetTargetPoint(goOriginObj.name);
                 sHitType = "HitA";
 

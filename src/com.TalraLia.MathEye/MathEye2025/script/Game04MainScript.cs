@@ -228,7 +228,7 @@ public class Game04MainScript : MonoBehaviour
                             break;
                         case 3:
                             eGAME_STATE = GAME_STATE.RESULT;
-                            Singleton<Game04UIShootPage>.Instance.Close();
+                            Singleton<Game04UIShooterReadyPage>.Instance.Close();
                             SingletonA<Game04UIResultPage>.Instance.SetActive(true);
                             break;
                     }
