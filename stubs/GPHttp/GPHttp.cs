@@ -24,10 +24,20 @@ namespace GPHttpUtil
 
         public void WriteGameData(string json) => Unreachable(2);
 
+        // The reply comes on another thread a while after the call has returned (HttpHandler keeps the sent record
+        // only after the call); replies are handed over one at a time, as they share HttpHandler's local store.
+        private readonly object replyLock = new object();
+
         private void Unreachable(int index)
         {
             OnCallbackReadEnded cb = callback;
-            Task.Delay(20).ContinueWith(_ => cb?.Invoke(index, "err: server unreachable"));
+            Task.Delay(100).ContinueWith(_ =>
+            {
+                lock (replyLock)
+                {
+                    cb?.Invoke(index, "err: server unreachable");
+                }
+            });
         }
     }
 }
