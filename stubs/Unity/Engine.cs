@@ -186,7 +186,7 @@ namespace StandIn
         }
 
         public static string PathOf(GameObject go) =>
-            go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+            go.transform.parentT == null ? go.name : PathOf(go.transform.parentT.gameObject) + "/" + go.name;
 
         internal static GameObject Clone(GameObject original, Transform parent)
         {
@@ -267,7 +267,7 @@ namespace StandIn
                 if (!g.activeInHierarchy) continue;
                 foreach (Component c in g.components)
                 {
-                    string text = c is Text t ? t.text : c is TMPro.TMP_Text tmp ? tmp.text : null;
+                    string text = c is Text t ? t.text : c is TMPro.TMP_Text tmp ? tmp.text : c is Image i && i.sprite != null ? "[" + i.sprite.name + "]" : null;
                     if (!string.IsNullOrEmpty(text)) sb.Append(PathOf(g)).Append(": ").Append(text.Replace("\n", "\\n")).Append('\n');
                 }
             }

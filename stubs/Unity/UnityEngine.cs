@@ -126,7 +126,12 @@ namespace UnityEngine
         {
             var found = new List<T>();
             transform.Collect(found);
-            if (found.Count == 0) found.Add(gameObject.GetComponent<T>());
+            if (found.Count == 0)
+            {
+                // none yet: blank ones on the object and on six blank children, as a prefab's row of texts would hold
+                found.Add(gameObject.GetComponent<T>());
+                for (int i = 0; i < 6; i++) found.Add(transform.GetChild(transform.childCount).GetComponent<T>());
+            }
             return found.ToArray();
         }
     }
@@ -169,7 +174,9 @@ namespace UnityEngine
             set => localRotation = value;
         }
 
-        public Transform parent => parentT;
+        private Transform sceneParent;
+        // a root's parent (the canvas a scene would hold it under): a blank object made at the first lookup, outside the hierarchy
+        public Transform parent => parentT ?? (Engine.roots.Contains(gameObject) ? (sceneParent ?? (sceneParent = new GameObject("Canvas", true).transform)) : null);
         public int childCount => children.Count;
 
         public Transform Find(string path)

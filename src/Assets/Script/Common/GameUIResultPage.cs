@@ -451,7 +451,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 		{
 			if (MHFileManager.ProcessCheck(GameMainScript.strProcess))
 			{
-				Singleton<HttpHandler>.Instance.SendDataServer("game103", GameDataUtil.m_listPushData[0][5], (int)GameDataUtil.m_listPushData[0][0],1,GameDataUtil.m_listPushData);
+				Singleton<HttpHandler>.Instance.SendDataServer("game103", GameDataUtil.m_listPushData[0][7], (int)GameDataUtil.m_listPushData[0][6],1,GameDataUtil.m_listPushData);
 			}
 		}
 		Singleton<GameRankManager>.Instance.AddRank(parameter.ToString());

@@ -75,7 +75,7 @@ public class Game07UIShooterReadyPage : Singleton<Game07UIShooterReadyPage>
 		AllUnSelectImage();
 		m_goSelectImages[nSelectIndex].SetActive(true);
 
-		nCount = SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount");
+		nCount = SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", 0);
 	}
 
 	public void Close()
