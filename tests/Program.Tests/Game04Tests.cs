@@ -15,11 +15,7 @@ namespace Program.Tests
         // 라운드를 SM으로 끝내고 결과 페이지까지
         private const string End = "key LeftAlt LeftControl\nwait 1.5\n";
 
-        private static string[] Screens(string input)
-        {
-            using (var run = new PlayerRun())
-                return run.Screens(Main, input);
-        }
+        private static string[] Screens(string input) => PlayerRun.ScreensOf(Main, input);
 
         [Fact]
         public void StartShowsTheReadyPageAndQuitsAfterFiveIdleMinutes()

@@ -16,11 +16,7 @@ namespace Program.Tests
                                       "place TargetPlate_8Point 500 100 100 100\nplace TargetPlate_7Point 700 100 100 100\n" +
                                       "place TargetPlate_1Point 900 100 100 100\n";
 
-        private static string[] Screens(string input)
-        {
-            using (var run = new PlayerRun())
-                return run.Screens(Main, input);
-        }
+        private static string[] Screens(string input) => PlayerRun.ScreensOf(Main, input);
 
         [Fact]
         public void StartShowsTheReadyPageWithAgreeSelectedAndQuitsAfterFiveIdleMinutes()

@@ -202,11 +202,7 @@ namespace Program.Tests
             }
         }
 
-        private static string[] Screens(string input)
-        {
-            using (var run = new PlayerRun())
-                return run.Screens(Main, input);
-        }
+        private static string[] Screens(string input) => PlayerRun.ScreensOf(Main, input);
 
         /// <summary>The player run live: the blocks are shuffled every round, so the shots follow what `screen` shows.</summary>
         private sealed class Live : IDisposable

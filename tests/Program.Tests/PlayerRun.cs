@@ -41,6 +41,13 @@ namespace Program.Tests
         public string[] Screens(string mainScript, string input) =>
             Play(mainScript, input).Split("--\n");
 
+        /// <summary>The screens of a run in a temporary data folder of its own.</summary>
+        public static string[] ScreensOf(string mainScript, string input)
+        {
+            using (var run = new PlayerRun())
+                return run.Screens(mainScript, input);
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(DataDir, true); } catch (IOException) { }
