@@ -43,21 +43,11 @@ public static class MHFileManager
     // The sensor config named by the config's "warningtype": a saved Output/<name> first, else the shipped one.
     public static JsonObject ReadSensorConfig(string name)
     {
-        if (string.IsNullOrEmpty(name))
-        {
-            return null;
-        }
-
         return ReadSavedOrShipped(Path.Combine("Output", name), name);
     }
 
     public static void Write(string relativePath, JsonObject json)
     {
-        if (json == null)
-        {
-            return;
-        }
-
         string path = PathForDocumentsFile(relativePath);
         string dir = Path.GetDirectoryName(path);
 
@@ -95,64 +85,35 @@ public static class MHFileManager
     // Is a process of that name running (the name without ".exe"; case is ignored: Windows and Linux show it differently).
     public static bool ProcessCheck(string name)
     {
-        if (string.IsNullOrEmpty(name))
-        {
-            return false;
-        }
-
-        bool found = false;
-
         foreach (System.Diagnostics.Process process in System.Diagnostics.Process.GetProcesses())
         {
-            try
+            using (process)
             {
-                if (!found && string.Equals(process.ProcessName, name, StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(process.ProcessName, name, StringComparison.OrdinalIgnoreCase))
                 {
-                    found = true;
+                    return true;
                 }
-            }
-            catch (InvalidOperationException)
-            {
-                // the process has ended
-            }
-            finally
-            {
-                process.Dispose();
             }
         }
 
-        return found;
+        return false;
     }
 
     private static JsonObject ReadSavedOrShipped(string savedPath, string shippedName)
     {
-        string saved = PathForDocumentsFile(savedPath);
+        string path = PathForDocumentsFile(savedPath);
 
-        if (File.Exists(saved))
+        if (!File.Exists(path))
         {
-            try
-            {
-                JsonObject json = SingletonA<MHJsonParser>.Instance.parse(File.ReadAllText(saved));
-                if (json != null)
-                {
-                    return json;
-                }
-                Debug.LogError($"{saved} is empty; reading the shipped {shippedName}");
-            }
-            catch (Exception e)
-            {
-                Debug.LogError($"{saved} could not be read ({e.Message}); reading the shipped {shippedName}");
-            }
+            path = Path.Combine(StreamingAssetsPath, shippedName);
         }
 
-        string shipped = Path.Combine(StreamingAssetsPath, shippedName);
-
-        if (!File.Exists(shipped))
+        if (!File.Exists(path))
         {
-            Debug.LogError($"{shipped} not found");
+            Debug.LogError($"{path} not found");
             return null;
         }
 
-        return SingletonA<MHJsonParser>.Instance.parse(File.ReadAllText(shipped));
+        return SingletonA<MHJsonParser>.Instance.parse(File.ReadAllText(path));
     }
 }

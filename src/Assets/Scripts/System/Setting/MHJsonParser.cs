@@ -33,18 +33,7 @@ public class MHJsonParser : SingletonA<MHJsonParser>
     {
         JsonObject value = GetJsonObject(json, key);
 
-        if (value is JsonBooleanValue)
-        {
-            return ((JsonBooleanValue)value).Value;
-        }
-
-        bool b;
-        if (value is JsonStringValue && bool.TryParse(((JsonStringValue)value).Value, out b))
-        {
-            return b;
-        }
-
-        return false;
+        return value is JsonBooleanValue && ((JsonBooleanValue)value).Value;
     }
 
     public int GetIntegerValue(JsonObject json, string key)
@@ -166,39 +155,12 @@ public class MHJsonParser : SingletonA<MHJsonParser>
 
     private static int ToInt(JsonObject value)
     {
-        if (value is JsonNumericValue)
-        {
-            double d = ((JsonNumericValue)value).Value;
-            if (double.IsNaN(d) || d < int.MinValue || d > int.MaxValue)
-            {
-                return 0;
-            }
-            return Convert.ToInt32(d);
-        }
-
-        int n;
-        if (value is JsonStringValue && int.TryParse(((JsonStringValue)value).Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out n))
-        {
-            return n;
-        }
-
-        return 0;
+        return Convert.ToInt32(ToDouble(value));
     }
 
     private static double ToDouble(JsonObject value)
     {
-        if (value is JsonNumericValue)
-        {
-            return ((JsonNumericValue)value).Value;
-        }
-
-        double d;
-        if (value is JsonStringValue && double.TryParse(((JsonStringValue)value).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
-        {
-            return d;
-        }
-
-        return 0;
+        return value is JsonNumericValue ? ((JsonNumericValue)value).Value : 0;
     }
 
     private static string ToText(JsonObject value)
