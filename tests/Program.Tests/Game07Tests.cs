@@ -104,6 +104,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheReadyPagesArrowsShowTheOtherArrow()
+        {
+            // Down, Up, Down: at the bottom the up arrow comes back
+            string[] s = PlayerRun.ScreensOf(Main, "wait 0.1\nplace ShooterPanel/Down Arrow 100 100 100 100\nplace ShooterPanel/Up Arrow 300 100 100 100\n" +
+                "click 150 150\nclick 350 150\nwait 0.1\nclick 150 150\nwait 0.1\nscreen\nkey Return\nwait 0.1\nscreen\n");
+            Assert.Contains("on ShooterPanel/Up Arrow Background\n", s[0]);
+            Assert.Contains("on NotifyPanel", s[1]);
+        }
+
+        [Fact]
         public void TheKeysOfTheReadyPageAndOfTheRoundMenu()
         {
             using (var run = new PlayerRun())

@@ -202,6 +202,26 @@ namespace Program.Tests
             }
         }
 
+        [Fact]
+        public void ARoundFailedByTheLastBulletOnAWrongLetterOrBySMAfterOneEndsOnce()
+        {
+            using (var run = new PlayerRun())
+            using (var live = new Live(run))
+            {
+                // 마지막 탄이 틀린 글자: 결과 페이지가 알림 없이 키를 받는다
+                Dictionary<char, int> b = Blocks(live.Screen(Round));
+                string last = live.Screen(Placed + string.Concat(Enumerable.Repeat("click 1000 1800\n", 19)) + Shot(b['U']) + "wait 6.5\n");
+                Assert.Contains("on GameResult\n", last);
+                Assert.DoesNotContain("on NotifyPanel", last);
+                // 틀린 글자 바로 뒤의 SM
+                b = Blocks(live.Screen("key Return\nkey Return\nwait 3\n"));
+                string sm = live.Screen(Shot(b['U']) + "key LeftAlt LeftControl\nwait 6.5\n");
+                Assert.Contains("on GameResult\n", sm);
+                Assert.DoesNotContain("on NotifyPanel", sm);
+                Assert.Contains("on ShooterPanel\n", live.Screen(Keys("S") + "wait 0.1\n"));
+            }
+        }
+
         private static string[] Screens(string input) => PlayerRun.ScreensOf(Main, input);
 
         /// <summary>The player run live: the blocks are shuffled every round, so the shots follow what `screen` shows.</summary>

@@ -30,7 +30,7 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
 
         m_transBackImage = m_goThreeBtn.transform.Find("Back");
         backVector = new Vector3(0, 180, 0);
-        zeroQuaternion = new Quaternion(0, 0, 0, 0);
+        zeroQuaternion = Quaternion.identity;
         m_transBackImage.localRotation = zeroQuaternion;
     }
 

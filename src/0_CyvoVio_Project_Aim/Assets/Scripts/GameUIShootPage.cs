@@ -302,7 +302,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         SetActive(true);
         UIReset();
 
-        transformSandglass.localRotation = new Quaternion(0, 0, 0, 0);
+        transformSandglass.localRotation = Quaternion.identity;
 
         SingletonA<GameUINotifyPage>.Instance.SetActive(true);
         SingletonA<GameUINotifyPage>.Instance.SetNotifyText("StandBy");
@@ -652,6 +652,7 @@ private IEnumerator LimitOverCheck()
 
     private IEnumerator RoundEnd(WaitForSeconds wait = null)
     {
+        if (!m_bIsRound) yield break; // 라운드는 한 번만 끝난다
 
         m_bIsRound = false;
 

@@ -32,6 +32,12 @@ public class Game07UIShooterReadyPage : Singleton<Game07UIShooterReadyPage>
 
 		m_imgSetting = m_goShooterReadyPanel.transform.Find("Setting Image").GetComponent<Image>();
 
+		itemTransform = m_goShooterReadyPanel.transform.Find("Select Scroll View/Viewport/Content");
+		PrefabShootCounts = new List<PrefabShootCount>();
+		m_gosArrowButtons = new GameObject[2];
+		m_gosArrowButtons[0] = m_goShooterReadyPanel.transform.Find("Up Arrow Background").gameObject;
+		m_gosArrowButtons[1] = m_goShooterReadyPanel.transform.Find("Down Arrow Background").gameObject;
+
 		m_nRet = 0;
 
 		bIsThree = false;

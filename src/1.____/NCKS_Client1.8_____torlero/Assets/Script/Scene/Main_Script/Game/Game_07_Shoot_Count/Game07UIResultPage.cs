@@ -41,7 +41,7 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         //게임오버UI 초기화
         m_transBackImage = m_goThreeBtn.transform.Find("Back");                                             //뒷백
         backVector = new Vector3(0, 180, 0);                                                                //쿼터니언180
-        zeroQuaternion = new Quaternion(0, 0, 0, 0);                                                        //쿼터니언0
+        zeroQuaternion = Quaternion.identity;                                                               //회전 0
         m_transBackImage.localRotation = zeroQuaternion;                                                    //로컬르 = 0;
         itemTransform = m_goResultObject.transform.Find("ScrollView/Viewport/Content");                     //텍스트 리위치
  
