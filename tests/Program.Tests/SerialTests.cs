@@ -102,6 +102,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ABoardShotOnGame04sTwoRingShowsTheBlueIcon()
+        {
+            using (var board = new Board("Game04MainScript"))
+            {
+                board.Screen("wait 0.1\nkey Return\nwait 3\nplace TargetPlate_2Point 147 147 6 6\n");
+                board.Send(ShotAt150x150);
+                string s = board.Until(" Icon\n");
+                Assert.Contains("HIT/Blue Icon\n", s);
+                Assert.DoesNotContain("Red Icon", s);
+            }
+        }
+
+        [Fact]
         public void KeysFromTheBoardDriveThePages()
         {
             using (var board = new Board("Game06MainScript"))

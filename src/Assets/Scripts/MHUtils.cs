@@ -274,9 +274,9 @@ public class MHUtils : MonoBehaviour
             src[cnt++] = c;
             ++i;
         }
-        int num = CharToInt(src);
+        int num = CharToInt(new string(src, 0, cnt));
         int j = 0;
-        while (j < n)
+        while (j < n && i < n)
         {
             buff[j++] = buff[i++];
             if (i >= n)

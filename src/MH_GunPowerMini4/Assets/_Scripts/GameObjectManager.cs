@@ -240,21 +240,21 @@ public class TalraLiaObjectManager
 
         Transform t = gameObject.transform;
 
-        float x = t.rotation.x;
-        float y = t.rotation.y;
-        float z = t.rotation.z;
+        float x = t.rotation.eulerAngles.x;
+        float y = t.rotation.eulerAngles.y;
+        float z = t.rotation.eulerAngles.z;
 
         if(rotationAxis.Equals("x"))
         {
-            t.rotation = Quaternion.Euler((x * 180f + 180f) % 360f, y, z);
+            t.rotation = Quaternion.Euler((x + 180f) % 360f, y, z);
         }
         else if(rotationAxis.Equals("y"))
         {
-            t.rotation = Quaternion.Euler(x, (y * 180f + 180f) % 360f, z);
+            t.rotation = Quaternion.Euler(x, (y + 180f) % 360f, z);
         }
         else if(rotationAxis.Equals("z"))
         {
-            t.rotation = Quaternion.Euler(x, y, (z * 180f + 180f) % 360f);
+            t.rotation = Quaternion.Euler(x, y, (z + 180f) % 360f);
         }
         else
         {

@@ -132,7 +132,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
     {
         Vector2 vPos = m_vItemPosition;
         int indexInPage = index - m_nIndexOfItemInPage * (m_nPageNow - 1);
-        vPos.x += (indexInPage - 1) * m_rectItem.width;
+        vPos.x += ((indexInPage - 1) % m_nRowsInPage) * m_rectItem.width;
         vPos.y += ((int)Mathf.Ceil((float)indexInPage / m_nRowsInPage) - 1) * m_rectItem.height;
         return vPos;
     }
@@ -244,7 +244,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
                 m_fContentHeight = m_rectItem.height * m_nColumnsInPage - fTop - fBottom;
                 m_fContentWidth = m_rectItem.width * Mathf.Ceil((float)m_nIndexMax / m_nColumnsInPage) - fLeft - fRight;
             }
-            else if (GridLayoutGroup.Constraint.FixedColumnCount == m_contentLayout.constraint)
+            else // FixedColumnCount, Flexible
             {
                 m_fContentHeight = m_rectItem.height * Mathf.Ceil((float)m_nIndexMax / m_nRowsInPage) - fTop - fBottom;
                 m_fContentWidth = m_rectItem.width * m_nRowsInPage - fLeft - fRight;
@@ -627,7 +627,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
             return null;
         }
 
-        if (top.transform.parent.gameObject == m_goContent)
+        if (top.transform.parent == m_goContent.transform)
         {
             return top;
         }

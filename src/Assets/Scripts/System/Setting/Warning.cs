@@ -17,6 +17,7 @@ public class Warning : SingletonA<Warning>
         }
 
         string warningType = SingletonA<Config>.Instance.GetValueString("warningtype");
+        m_strWarningType = warningType;
 
         m_json = MHFileManager.ReadSensorConfig(warningType);
         Debug.LogError($"{warningType} Load...");
@@ -29,7 +30,7 @@ public class Warning : SingletonA<Warning>
 
     public void Save()
     {
-        MHFileManager.Write("config", m_json);
+        MHFileManager.Write($"Output/{m_strWarningType}", m_json);
     }
 
     public int GetValueInt(string key)

@@ -31,8 +31,8 @@ public class MovedHitEFF : MonoBehaviour
 
         bonusImage = transform.Find("Bonus Icon").gameObject;
         greenImage = transform.Find("Green Icon").gameObject;
-        blueImage = transform.Find("Red Icon").gameObject;
-        redImage = transform.Find("Blue Icon").gameObject;
+        blueImage = transform.Find("Blue Icon").gameObject;
+        redImage = transform.Find("Red Icon").gameObject;
         missImage = transform.Find("Miss Icon").gameObject;
 
         MoveHitPos(-100f, -100f);
