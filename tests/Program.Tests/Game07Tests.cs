@@ -104,6 +104,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AShotOnTheMenuButtonIsNoRowOfTheResult()
+        {
+            string[] s = PlayerRun.ScreensOf(Main, Round + "place PlayerUI/ShootPanel/Menu Buttons/Menu Button 900 100 100 100\n" +
+                "click 950 150\nclick 500 500\nkey LeftAlt LeftControl\nwait 3.1\nscreen\n");
+            Assert.Matches(@"DataList: 01\n(.*\n)?.*: \d+\.\d\d\n.*: \d+\.\d\d\n.*: HIT\n.*Compare Image: \[Game07ResultBest\]", s[0]);
+            Assert.DoesNotContain("DataList: 02", s[0]);
+        }
+
+        [Fact]
         public void TheReadyPagesArrowsShowTheOtherArrow()
         {
             // Down, Up, Down: at the bottom the up arrow comes back

@@ -155,11 +155,12 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
     public void AddtResultData()
     {
         Game07DataPlayer.tTimeOfShoot = DateTime.Now;//이번에 눌렀던 총알 시간
+        int nShot = Game07DataUtil.m_listPushData.size + 1;//이번 총알 번호 (메뉴 버튼 사격은 빼고)
         PrefabRankingResultData tempData = MHScrollViewController.Instance.AddPrefabItem(m_goResultItem).GetComponent<PrefabRankingResultData>();//prefab item에 resultData가 있는 것을 불러옴
         int Compare = 0;//이전 과 비교
 
         float fTimeInterval = (float)(Game07DataPlayer.tTimeOfShoot - Game07DataPlayer.tLastShootTime).TotalMilliseconds + 0.005f;          //이전 총알과 이번 총알의 시간 차이
-        if (Game07DataPlayer.fBulletCount == 1)     //첫 총알일 때
+        if (nShot == 1)                            //첫 총알일 때
         {
             fTimeInterval = (float)(Game07DataPlayer.tTimeOfShoot - Game07DataPlayer.tStartTime).TotalMilliseconds + 0.005f;      //이번 총알과 시작시간의 시간 차이
             if (Game07DataPlayer.bIsHit)                //첫 총알을 맞췄을 시
@@ -176,12 +177,12 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         if (Game07DataPlayer.fBestTimeInterval >= fTimeInterval && Game07DataPlayer.bIsHit)  //베스트시간 이하이고 맞췄을 시
         {
             Game07DataPlayer.fBestTimeInterval = fTimeInterval;                       //베스트시간을 현재시간과 맞춤ㄴ
-            Game07DataPlayer.nBestShootNum = (int)Game07DataPlayer.fBulletCount;      //베스트총알 번호
+            Game07DataPlayer.nBestShootNum = nShot;                                   //베스트총알 번호
         }
         Game07DataPlayer.fShootTimeInterval = fTimeInterval;                          //이전 총알 사이의 시간차를 방금 계산한 것으로 업데이트
         Game07DataPlayer.tLastShootTime = DateTime.Now;                               //다음 계산할 총알의 이전 총알 시간 = 현재 시간
 
-        tempData.ChangeText((int)Game07DataPlayer.fBulletCount,                                     //총알갯수b
+        tempData.ChangeText(nShot,                                                                  //총알갯수b
             (float)(Game07DataPlayer.tTimeOfShoot - Game07DataPlayer.tStartTime).TotalMilliseconds + 0.005f,    //현재 시간 - 시작시간
             Game07DataPlayer.fShootTimeInterval,                                                    //방금	계산한 시간차	
             Compare,                                                                                        //'+' or '-' or '='
@@ -189,13 +190,13 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         //hit
 
         float[] tempfloat = new float[] {
-            (int)Game07DataPlayer.fBulletCount,
+            nShot,
             6,
             (float)(Game07DataPlayer.tTimeOfShoot-Game07DataPlayer.tStartTime).TotalMilliseconds + 0.005f,
             Game07DataPlayer.fShootTimeInterval,
             Compare,
             Game07DataPlayer.bIsHit ? 1 : 0};                                                                                                                 //hit
-        Game07DataUtil.m_listPushData.Insert((int)Game07DataPlayer.fBulletCount-1,tempfloat);
+        Game07DataUtil.m_listPushData.Insert(nShot-1,tempfloat);
     }
 
     /// <summary>
