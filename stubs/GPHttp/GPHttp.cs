@@ -41,9 +41,3 @@ namespace GPHttpUtil
         }
     }
 }
-
-namespace HttpDLL
-{
-    // Game07DataPlayer names this namespace in a using directive only.
-    internal static class Namespace { }
-}

@@ -3,7 +3,7 @@ using UnityEngine;
 using System;
 using Newtonsoft.Json;
 
-using HttpDLL;
+using GPHttpUtil;
 public class Game07DataPlayer
 {
 	public static float fBulletCount 			= 0f;
