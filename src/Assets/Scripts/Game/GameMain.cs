@@ -20,7 +20,7 @@ public class GameMainScript : MonoBehaviour
     void Awake()
     {
         // 화면 대기 시간 없음..
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // 32비트 안드로이드는 FullScreenMode 변경 안되므로 해상도로 대체
         Screen.SetResolution(1080, 1920, true);
     }
@@ -69,8 +69,8 @@ public class GameMainScript : MonoBehaviour
         
         Singleton<MHSerialInterface>.Instance.SetCallbackKeypadBegan(OnKeypadBegan);
 
-        int nTmp = SingletonA<Config>.Instance.GetValueInt("effectvolume");
-        AudioListener.volume = nTmp * 0.01F;
+        int nEffectVolume = SingletonA<Config>.Instance.GetValueInt("effectvolume");
+        AudioListener.volume = nEffectVolume * 0.01F;
 
         Singleton<ConnectPanel>.Instance.StartA(); //시리얼포트
 
@@ -376,8 +376,8 @@ public class GameMainScript : MonoBehaviour
         if (Input.mousePosition != vector3MousePosition)
         {
             cursorObj.SetActive(true);
-            Vector3 temp = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            cursorObj.transform.position = new Vector3(temp.x, temp.y, 0);
+            Vector3 vector3WorldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            cursorObj.transform.position = new Vector3(vector3WorldPosition.x, vector3WorldPosition.y, 0);
             vector3MousePosition = Input.mousePosition;
 
             cursorVisibleTime = 1;

@@ -7,18 +7,18 @@ using UnityEngine.UI;
 public class ConnectPanel : Singleton<ConnectPanel>
 {
     private GameObject m_disconnectImage;
-    private GameObject m_lodingProgresstImage;
+    private GameObject m_loadingProgressImage;
     public float fSpeed = -600;
     public  bool IsHide;
 
     IEnumerator enumerator_connect;
     IEnumerator enumerator_disconnect;
-    IEnumerator coLoingProgress;
+    IEnumerator coLoadingProgress;
 
     public void StartA()
     {
         m_disconnectImage = GameObject.Find("UI Disconnect Image");
-        m_lodingProgresstImage = m_disconnectImage.transform.Find("Loding Progress Image").gameObject;
+        m_loadingProgressImage = m_disconnectImage.transform.Find("Loding Progress Image").gameObject;
 
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
@@ -33,12 +33,12 @@ public class ConnectPanel : Singleton<ConnectPanel>
             }
             enumerator_connect = ConnectChecked();
             StartCoroutine(enumerator_connect);
-            if (coLoingProgress != null)
+            if (coLoadingProgress != null)
             {
-                StopCoroutine(coLoingProgress);
+                StopCoroutine(coLoadingProgress);
             }
-            coLoingProgress = CoLodingProgress();
-            StartCoroutine(coLoingProgress);
+            coLoadingProgress = CoLoadingProgress();
+            StartCoroutine(coLoadingProgress);
         }
 
         LockCursor(true);
@@ -83,25 +83,25 @@ public class ConnectPanel : Singleton<ConnectPanel>
         if (m_disconnectImage.activeSelf)
             m_disconnectImage.SetActive(false);
 
-        if (coLoingProgress != null)
+        if (coLoadingProgress != null)
         {
-            StopCoroutine(coLoingProgress);
+            StopCoroutine(coLoadingProgress);
         }
 
-        m_lodingProgresstImage.transform.Rotate(0, 0, 0);
+        m_loadingProgressImage.transform.Rotate(0, 0, 0);
     }
     public void DisconnectSerialPort()
     {
         if (m_disconnectImage.activeSelf == false)
             m_disconnectImage.SetActive(true);
     }
-    IEnumerator CoLodingProgress()
+    IEnumerator CoLoadingProgress()
     {
         yield return null;
 
         while (!IsHide)
         {
-            m_lodingProgresstImage.transform.Rotate(0, 0, fSpeed * Time.deltaTime);
+            m_loadingProgressImage.transform.Rotate(0, 0, fSpeed * Time.deltaTime);
 
             yield return null;
         }

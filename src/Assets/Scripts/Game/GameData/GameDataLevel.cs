@@ -1,49 +1,49 @@
 public class GameDataLevel
 {
-    public static int LevelResult(float a)
+    public static int LevelResult(float score)
     {
-        int i = -1;
+        int level = -1;
 
         for (int c = 0; c < 30; ++c)
         {
-            if (c == 0 && a < 8000)
+            if (c == 0 && score < 8000)
             {
-                i = c;
+                level = c;
                 break;
             }
-            else if (c == 1 && a < 8500)
+            else if (c == 1 && score < 8500)
             {
-                i = c;
+                level = c;
                 break;
             }
-            else if (c == 2 && a < 9000)
+            else if (c == 2 && score < 9000)
             {
-                i = c;
+                level = c;
                 break;
             }
-            else if (c == 3 && a <= 9490)
+            else if (c == 3 && score <= 9490)
             {
-                i = c;
+                level = c;
                 break;
             }
-            else if (c == 4 && a <= 9500)
+            else if (c == 4 && score <= 9500)
             {
-                i = c;
+                level = c;
                 break;
             }
-            else if (a <= (c - 5) * 500 + 10000)
+            else if (score <= (c - 5) * 500 + 10000)
             {
-                i = c;
+                level = c;
                 break;
             }
         }
 
-        if (i == -1)
-            i = 30;
+        if (level == -1)
+            level = 30;
         else
-            ++i;
+            ++level;
 
-        return i;
+        return level;
     }
 
 }

@@ -289,7 +289,7 @@ public class GameUINoticePage : Singleton<GameUINoticePage>
             m_txtNoticeShort.text = txt;
     }
 
-    System.Collections.IEnumerator DealyPopShow()
+    System.Collections.IEnumerator DelayPopShow()
     {
         yield return null;
         m_goNoticeShortPanel.SetActive(false);

@@ -13,7 +13,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     private GameObject m_goTarget;
     private GameObject m_goMissionUI;
     private GameObject m_goBulletPrefab;
-    private GameObject m_goBlocktPrefab;
+    private GameObject m_goBlockPrefab;
     private GameObject m_goMissionUIPrefab;
     private RectTransform m_tfCanvas;
 
@@ -33,7 +33,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     private PrefabMissionChar[] prefabMissionChars;
     private Sprite[] m_blockSprites;
     private Sprite[] m_charSprites;
-    private Sprite m_missionCharSprites;
+    private Sprite m_missionCharSprite;
 
     private int nMissionHitCount;
 
@@ -48,7 +48,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     private int m_nRet;
 
     private int[] _nArrayDefaultIndex; // PrefabMissionBlock.cs에서 활용하려고
-    private int limitTIme { get; set; }
+    private int limitTime { get; set; }
 
     private Color m_color;
     private Color m_colorFail;
@@ -79,7 +79,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         m_goMissionUI                  = transformShootPanel.Find("MissionBoxUI").gameObject;
         m_textBulletCount              = transformShootPanel.Find("ShootCountUI/Text").GetComponent<Text>();
         m_goBulletPrefab               = Resources.Load<GameObject>("Prefab/Bullet");
-        m_goBlocktPrefab               = Resources.Load<GameObject>("Prefab/PrefabBlock");
+        m_goBlockPrefab                = Resources.Load<GameObject>("Prefab/PrefabBlock");
         m_goMissionUIPrefab            = Resources.Load<GameObject>("Prefab/PrefabMissionChar");
         m_tfCanvas                     = GameObject.Find("Canvas").GetComponent<RectTransform>();
 
@@ -123,20 +123,20 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             m_charSprites[i] = Resources.Load<Sprite>($"Image/Game/Char/char_{i:D2}");
         }
         
-        m_missionCharSprites = Resources.Load<Sprite>($"Image/Game/Mission/mission_char_0");
+        m_missionCharSprite = Resources.Load<Sprite>($"Image/Game/Mission/mission_char_0");
 
 
         for (int i = 0; i < 12; i++)
         {
-            GameObject l_goMissionBlock = Instantiate(m_goBlocktPrefab, m_transTargetRoot);
+            GameObject l_goMissionBlock = Instantiate(m_goBlockPrefab, m_transTargetRoot);
             Vector3 l_v3MissionBlock = new Vector3((-325f + (i % 3) * 325f), 401 - ((i / 3) * 303), 0); // -325f + 325f * (i % 3) 401 - 303f * (i / 3)
             l_goMissionBlock.transform.localPosition = l_v3MissionBlock;
             l_goMissionBlock.name = string.Format($"PrefabBlock_{i}");
             prefabMissionBlocks[i] = l_goMissionBlock.AddComponent<PrefabMissionBlock>();                                                //assest에 추가된 별도의 스크립트 컴포 추가
             prefabMissionBlocks[i].UISetup();
 
-            int nBlockinspring = new System.Random((int)System.DateTime.Now.Ticks + 1).Next(1, 12);
-            prefabMissionBlocks[i].SetBlockImage(m_blockSprites[nBlockinspring]);
+            int nBlockIndex = new System.Random((int)System.DateTime.Now.Ticks + 1).Next(1, 12);
+            prefabMissionBlocks[i].SetBlockImage(m_blockSprites[nBlockIndex]);
         }
         for (int i = 0; i < 9; i++)
         {
@@ -342,27 +342,27 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         }
 
 
-        GameObject l_goTouchped = TalraLiaObjectManager.GetClickedObject2D(new Vector2(fPointX, fPointY), Camera.main);
+        GameObject l_goTouched = TalraLiaObjectManager.GetClickedObject2D(new Vector2(fPointX, fPointY), Camera.main);
 
 
         GameDataPlayer.fBulletCount++;
 
         Text l_textBulletCount = null;
 
-        int l_nDelayIndex = (int)GameDataPlayer.fBulletCount - 1 - (int)GameDataPlayer.fMouseBulletCount;
+        int l_nBulletIndex = (int)GameDataPlayer.fBulletCount - 1 - (int)GameDataPlayer.fMouseBulletCount;
 
         if (show)
         {
             float fFixSize = m_tfCanvas.rect.width / Screen.width;
 
             TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fFixSize, (fPointY - Screen.height / 2) * fFixSize));
-            l_textBulletCount = m_goBulletList.transform.GetChild(l_nDelayIndex).transform.Find("Count Text").GetComponent<Text>();
+            l_textBulletCount = m_goBulletList.transform.GetChild(l_nBulletIndex).transform.Find("Count Text").GetComponent<Text>();
         }
         else
             GameDataPlayer.fMouseBulletCount++;
 
         string l_sType = "";
-        if (l_goTouchped == null)
+        if (l_goTouched == null)
         {
             GameDataPlayer.fMissBullet++;
             l_sType = "MissA";
@@ -376,7 +376,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         else
         {
 
-            if (l_goTouchped.name.Contains("Menu Button"))
+            if (l_goTouched.name.Contains("Menu Button"))
             {
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
                 nMenuHitCount++; // 메뉴 카운트 핏를 이렇게 다음 Ui에 전송해 보기로.
@@ -398,7 +398,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
            
 
             // Clear Button // Clear Button(Singular)
-            if (l_goTouchped.name.Contains("Clear"))
+            if (l_goTouched.name.Contains("Clear"))
             {
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
                 AllUnSelectImage();
@@ -409,7 +409,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
                 return "";
             }
             // Breaking Point // Breaking Button(Singular)
-            if (l_goTouchped.name.Contains("CP"))
+            if (l_goTouched.name.Contains("CP"))
             {
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
                 AllUnSelectImage();
@@ -422,7 +422,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
 
             /// 목표가 되는 타겟을 힛한다면 .
-            if (l_goTouchped.name.Contains("PrefabBlock"))
+            if (l_goTouched.name.Contains("PrefabBlock"))
             {
 
                 // 목표물을 쏘는 순간 메뉴는 닫아준다.
@@ -432,7 +432,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
                     isMenuOn = !isMenuOn;
                 }
 
-                l_sType = GetMissionTarget(l_goTouchped.name);
+                l_sType = GetMissionTarget(l_goTouched.name);
 
                 if (show)
                 {
@@ -696,10 +696,10 @@ private IEnumerator LimitOverCheck()
 
         float fScore = GameDataPlayer.fTotalTime + GameDataPlayer.fTotalMissBullet * SingletonA<Setting>.Instance.GetValueInt("nPanelty");
 
-        float[] temp = { 0, 103, SingletonA<Setting>.Instance.GetValueInt("nPanelty"), GameDataPlayer.fTotalHitBullet,
+        float[] fArrPushData = { 0, 103, SingletonA<Setting>.Instance.GetValueInt("nPanelty"), GameDataPlayer.fTotalHitBullet,
             GameDataPlayer.fTotalMissBullet,GameDataPlayer.fTotalBulletCount,GameDataPlayer.fTotalTime,fScore};
 
-         GameDataUtil.m_listPushData.Insert(0, temp);
+         GameDataUtil.m_listPushData.Insert(0, fArrPushData);
 
         Singleton<BoxTimer>.Instance.SetUpView(false);
         m_nRet = 2;
@@ -896,7 +896,7 @@ private IEnumerator LimitOverCheck()
         {
             if (strMission[i].Equals('*'))
             {
-                prefabMissionChars[i].SetImage(m_missionCharSprites);
+                prefabMissionChars[i].SetImage(m_missionCharSprite);
             }
             else
             {
@@ -907,8 +907,8 @@ private IEnumerator LimitOverCheck()
         // Target 이미지 변경
         for (int i = 0; i < strMission.Length; i++)
         {
-           int targeintIndex = GetShuffleIndex(queueTargetIndex, 0);
-            PrefabMissionBlock prefabMissionBlock = prefabMissionBlocks[targeintIndex];
+           int targetIndex = GetShuffleIndex(queueTargetIndex, 0);
+            PrefabMissionBlock prefabMissionBlock = prefabMissionBlocks[targetIndex];
 
          prefabMissionBlock.OnMissionBlock(true);
          prefabMissionBlock.OnHitChar(strMission[i]);
@@ -919,12 +919,12 @@ private IEnumerator LimitOverCheck()
             }
             else // 26 을 빼면 알파벳 이니셜이 나온다. 아스키 코드로 뽑아내서. 그 A~Z 값들.
             {
-                char tmpi = strMission[i].ToString().ToUpper()[0];
-                prefabMissionBlock.SetTextImage(m_charSprites[tmpi - 65]);
+                char cMissionChar = strMission[i].ToString().ToUpper()[0];
+                prefabMissionBlock.SetTextImage(m_charSprites[cMissionChar - 65]);
             }
         }
 
-        limitTIme = SingletonA<Setting>.Instance.GetValueInt("nLimitTime") * 1000; // 타이머 제한시간 `20.07.07
+        limitTime = SingletonA<Setting>.Instance.GetValueInt("nLimitTime") * 1000; // 타이머 제한시간 `20.07.07
 
         string l_sInitTimerCount = string.Format($"{0:D5}");
         for (int i = 0; i < m_timerTexts.Length; i++)

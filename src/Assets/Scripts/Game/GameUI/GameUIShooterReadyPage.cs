@@ -316,9 +316,9 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
     {
         m_aniCube.Play("CubeAction", 0);
 
-        int j = UnityEngine.Random.Range(0, 26);
+        int nNameIndex = UnityEngine.Random.Range(0, 26);
         stringBuilder.Clear();
-        stringBuilder.Append(randomName[j]);
+        stringBuilder.Append(randomName[nNameIndex]);
         bIsRandom = true;
         m_inputfieldUserName.text = stringBuilder.ToString();
     }
@@ -363,8 +363,8 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
         {
             int index = stringBuilder.Length - 1;
 
-            var test = string.Format("{0}{1}{2}", lastTextColor[0], stringBuilder[index].ToString(), lastTextColor[1]);
-            InputUserText.text = string.Format("{0}{1}", stringBuilder.ToString().Substring(0, index), test);
+            var coloredLastChar = string.Format("{0}{1}{2}", lastTextColor[0], stringBuilder[index].ToString(), lastTextColor[1]);
+            InputUserText.text = string.Format("{0}{1}", stringBuilder.ToString().Substring(0, index), coloredLastChar);
             InputUserText.transform.localPosition = _v3InputKeyName;
         }
         else

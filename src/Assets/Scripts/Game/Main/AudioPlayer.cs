@@ -47,12 +47,12 @@ public class AudioPlayer : SingletonA<AudioPlayer>
         Transform tr = m_goAudioPlayer.transform.Find(groupName);
         if (null != tr)
         {
-            AudioSource[] auidoSrcs = tr.gameObject.GetComponents<AudioSource>();
+            AudioSource[] audioSrcs = tr.gameObject.GetComponents<AudioSource>();
 
-            foreach (AudioSource auidoSrc in auidoSrcs)
+            foreach (AudioSource audioSrc in audioSrcs)
             {
-                if (auidoSrc.clip.name == soundName)
-                    return auidoSrc;
+                if (audioSrc.clip.name == soundName)
+                    return audioSrc;
             }
         }
 

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class BoxTimer : Singleton<BoxTimer>
 {
     private Text m_txTimer;
-    private int m_nPreviousTime;
+    private int m_nPreviousPosIndex;
 
     private IEnumerator m_ieTimer;
 
@@ -71,9 +71,9 @@ public class BoxTimer : Singleton<BoxTimer>
         while (true)
         {
             int nRand = UnityEngine.Random.Range(0, 5);
-            if (m_nPreviousTime != nRand)
+            if (m_nPreviousPosIndex != nRand)
             {
-                m_nPreviousTime = nRand;
+                m_nPreviousPosIndex = nRand;
                 switch (nRand)
                 {
                     case 0: m_txTimer.text = "■       "; break;
