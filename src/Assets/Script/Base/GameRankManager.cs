@@ -31,63 +31,62 @@ public class GameRankManager : Singleton<GameRankManager>
 
 	public void AddRank(string json)
 	{
-		JObject jObject = JObject.Parse(json);
+		JObject jObjectRank = JObject.Parse(json);
 		nDatabaseIndex++;
-		jObject.Add("index", nDatabaseIndex);
+		jObjectRank.Add("index", nDatabaseIndex);
 		nUserDataIndex = nDatabaseIndex;
-		jArraySolo.Add(jObject);
-		bool flag = true;
-		if (!jObject["name"].ToString().Equals("GUEST"))
+		jArraySolo.Add(jObjectRank);
+		bool bAddToTop = true;
+		if (!jObjectRank["name"].ToString().Equals("GUEST"))
 		{
 			for (int i = 0; i < jArrayTop.Count; i++)
 			{
-				if (!jObject["name"].ToString().Equals(jArrayTop[i]["name"].ToString()))
+				if (!jObjectRank["name"].ToString().Equals(jArrayTop[i]["name"].ToString()))
 				{
 					continue;
 				}
-				float num = (float)jObject["time"];
-				float num2 = (float)jArrayTop[i]["time"];
-				if (num > num2)
+				float fNewTime = (float)jObjectRank["time"];
+				float fTopTime = (float)jArrayTop[i]["time"];
+				if (fNewTime > fTopTime)
 				{
-					flag = false;
+					bAddToTop = false;
 					break;
 				}
 				jArrayTop.RemoveAt(i);
 				break;
 			}
 		}
-		if (flag)
+		if (bAddToTop)
 		{
-			jArrayTop.Add(jObject);
+			jArrayTop.Add(jObjectRank);
 		}
 		SortRank();
 	}
 
 	private void CheckUserRank(JArray jArray, int type)
 	{
-		int num = -1;
+		int nUserIndex = -1;
 		for (int i = 0; i < jArray.Count; i++)
 		{
 			if ((int)jArray[i]["index"] == nUserDataIndex)
 			{
-				num = i;
+				nUserIndex = i;
 				break;
 			}
 		}
-		int num3;
+		int nShowCount;
 		if (jArray.Count > 15)
 		{
-			int num2 = 15;
-			num3 = num2;
+			nShowCount = 15;
 		}
 		else
 		{
-			num3 = jArray.Count;
+			nShowCount = jArray.Count;
 		}
 		List<string[]> list = new List<string[]>();
 		if (GameDataPlayer.bIsFail)
 		{
-			for (int j = 0; j < num3; j++)
+			for (int j = 0; j < nShowCount; j++)
 			{
 				string[] item = new string[7]
 				{
@@ -103,7 +102,7 @@ public class GameRankManager : Singleton<GameRankManager>
 			}
 			this.OnRankDataChanged.Invoke(type, -1, list, 0);
 		}
-		else if (num > 12)
+		else if (nUserIndex > 12)
 		{
 			for (int k = 0; k < 10; k++)
 			{
@@ -119,7 +118,7 @@ public class GameRankManager : Singleton<GameRankManager>
 				};
 				list.Add(item2);
 			}
-			for (int l = num - 2; l < num + 1; l++)
+			for (int l = nUserIndex - 2; l < nUserIndex + 1; l++)
 			{
 				string[] item3 = new string[7]
 				{
@@ -133,29 +132,29 @@ public class GameRankManager : Singleton<GameRankManager>
 				};
 				list.Add(item3);
 			}
-			int num4 = 1;
-			if (jArray.Count > num + 2)
+			int nAfterEnd = 1;
+			if (jArray.Count > nUserIndex + 2)
 			{
-				num4 = 3;
+				nAfterEnd = 3;
 			}
-			else if (jArray.Count > num + 1)
+			else if (jArray.Count > nUserIndex + 1)
 			{
-				num4 = 2;
+				nAfterEnd = 2;
 			}
 			try
 			{
-				for (int m = 1; m < num4; m++)
+				for (int m = 1; m < nAfterEnd; m++)
 				{
-					int num5 = num + m;
+					int nRow = nUserIndex + m;
 					string[] item4 = new string[7]
 					{
-						(num5 + 1).ToString(),
-						jArray[num5]["name"].ToString(),
-						jArray[num5]["time"].ToString(),
-						jArray[num5]["hit"].ToString(),
-						jArray[num5]["miss"].ToString(),
-						jArray[num5]["penalty"].ToString(),
-						jArray[num5]["bullet"].ToString()
+						(nRow + 1).ToString(),
+						jArray[nRow]["name"].ToString(),
+						jArray[nRow]["time"].ToString(),
+						jArray[nRow]["hit"].ToString(),
+						jArray[nRow]["miss"].ToString(),
+						jArray[nRow]["penalty"].ToString(),
+						jArray[nRow]["bullet"].ToString()
 					};
 					list.Add(item4);
 				}
@@ -163,14 +162,14 @@ public class GameRankManager : Singleton<GameRankManager>
 			catch (Exception ex)
 			{
 				GameRankManager.print(ex);
-				GameRankManager.print(num);
-				GameRankManager.print(num + num4);
+				GameRankManager.print(nUserIndex);
+				GameRankManager.print(nUserIndex + nAfterEnd);
 			}
-			this.OnRankDataChanged.Invoke(type, num + 1, list, 1);
+			this.OnRankDataChanged.Invoke(type, nUserIndex + 1, list, 1);
 		}
 		else
 		{
-			for (int n = 0; n < num3; n++)
+			for (int n = 0; n < nShowCount; n++)
 			{
 				string[] item5 = new string[7]
 				{
@@ -184,24 +183,23 @@ public class GameRankManager : Singleton<GameRankManager>
 				};
 				list.Add(item5);
 			}
-			this.OnRankDataChanged.Invoke(type, num + 1, list, 0);
+			this.OnRankDataChanged.Invoke(type, nUserIndex + 1, list, 0);
 		}
 	}
 
 	public List<string[]> GetTop5()
 	{
 		List<string[]> list = new List<string[]>();
-		int num2;
+		int nShowCount;
 		if (jArraySolo.Count > 5)
 		{
-			int num = 5;
-			num2 = num;
+			nShowCount = 5;
 		}
 		else
 		{
-			num2 = jArraySolo.Count;
+			nShowCount = jArraySolo.Count;
 		}
-		for (int i = 0; i < num2; i++)
+		for (int i = 0; i < nShowCount; i++)
 		{
 			string[] item = new string[7]
 			{
@@ -228,17 +226,17 @@ public class GameRankManager : Singleton<GameRankManager>
 
 	public void SortRank()
 	{
-		IOrderedEnumerable<JToken> orderedEnumerable = from JToken in jArraySolo.ToList()
-			orderby int.Parse(JToken["time"].ToString()), int.Parse(JToken["bullet"].ToString())
-			select JToken;
+		IOrderedEnumerable<JToken> orderedEnumerable = from jToken in jArraySolo.ToList()
+			orderby int.Parse(jToken["time"].ToString()), int.Parse(jToken["bullet"].ToString())
+			select jToken;
 		jArraySolo = new JArray(orderedEnumerable);
 		if (jArraySolo.Count > 10000)
 		{
 			jArraySolo.RemoveAt(10000);
 		}
-		orderedEnumerable = from JToken in jArrayTop.ToList()
-			orderby int.Parse(JToken["time"].ToString()), int.Parse(JToken["bullet"].ToString())
-			select JToken;
+		orderedEnumerable = from jToken in jArrayTop.ToList()
+			orderby int.Parse(jToken["time"].ToString()), int.Parse(jToken["bullet"].ToString())
+			select jToken;
 		jArrayTop = new JArray(orderedEnumerable);
 		if (jArrayTop.Count > 10000)
 		{
@@ -281,7 +279,7 @@ public class GameRankManager : Singleton<GameRankManager>
 				};
 			}
 		}
-		catch (Exception message)
+		catch (Exception ex)
 		{
 			jArraySolo = new JArray();
 			jArrayTop = new JArray();
@@ -300,7 +298,7 @@ public class GameRankManager : Singleton<GameRankManager>
 					jArrayTop
 				}
 			};
-			Debug.LogError(message);
+			Debug.LogError(ex);
 		}
 		nDatabaseIndex = (int)jObject["idx"];
 		jArraySolo = jObject["solo"] as JArray;
@@ -317,9 +315,9 @@ public class GameRankManager : Singleton<GameRankManager>
 			MHFileManager.CreateDirectory("Output");
 			Singleton<LibAES256>.Instance.Write(MHFileManager.PathForDocumentsFile(strPath), jObject.ToString());
 		}
-		catch (Exception arg)
+		catch (Exception ex)
 		{
-			Debug.Log(arg);
+			Debug.Log(ex);
 			Debug.Log("File Write Fall");
 		}
 	}

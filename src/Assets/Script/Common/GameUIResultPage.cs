@@ -207,14 +207,14 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 		if (clickedObject2D.name.Contains("Tab"))
 		{
 			SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
-			int num = int.Parse(clickedObject2D.name.Split(new char[] { ' ' })[1]);
-			if (num == 3)
+			int nTab = int.Parse(clickedObject2D.name.Split(new char[] { ' ' })[1]);
+			if (nTab == 3)
 			{
 				return true;
 			}
 			this.AllUnSelectImage();
 			this.nSwitchIndex = 0;
-			this.nSelectTab = num;
+			this.nSelectTab = nTab;
 			this.SelectTab(this.nSelectTab);
 		}
 		if (clickedObject2D.name.Contains("Back"))
@@ -471,20 +471,20 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 	private void CreateRankPrefabs()
 	{
 		this.prefabRankUnits = new List<PrefabRankUnit>();
-		GameObject gameObject = Resources.Load("Prefab/RankUserUnit Prefab") as GameObject;
+		GameObject goRankUnitPrefab = Resources.Load("Prefab/RankUserUnit Prefab") as GameObject;
 		for (int i = 0; i < 15; i++)
 		{
-			GameObject gameObject2 = GameObject.Instantiate<GameObject>(gameObject, this.m_imageRankBackground.transform);
-			gameObject2.transform.localScale = Vector3.one;
-			PrefabRankUnit prefabRankUnit = gameObject2.AddComponent<PrefabRankUnit>();
+			GameObject goRankUnit = GameObject.Instantiate<GameObject>(goRankUnitPrefab, this.m_imageRankBackground.transform);
+			goRankUnit.transform.localScale = Vector3.one;
+			PrefabRankUnit prefabRankUnit = goRankUnit.AddComponent<PrefabRankUnit>();
 			if (i >= 3)
 			{
-				gameObject2.transform.localPosition = new Vector3(-1.5f, 335f - (float)(i - 3) * 70f, 0f);
+				goRankUnit.transform.localPosition = new Vector3(-1.5f, 335f - (float)(i - 3) * 70f, 0f);
 				prefabRankUnit.SetUI(null);
 			}
 			else
 			{
-				gameObject2.transform.localPosition = new Vector3(-1.5f, 533f - (float)i * 66f, 0f);
+				goRankUnit.transform.localPosition = new Vector3(-1.5f, 533f - (float)i * 66f, 0f);
 				prefabRankUnit.SetUI(this.m_spriteTops);
 			}
 			this.prefabRankUnits.Add(prefabRankUnit);
@@ -701,11 +701,11 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 
 	private void SetSelectTabGameObjects()
 	{
-		int num = 3;
-		this.m_goSelectTabs = new GameObject[num];
-		this.m_goSelectTabsOn = new GameObject[num];
-		this.m_goSelectTabsOff = new GameObject[num];
-		for (int i = 0; i < num; i++)
+		int nTabCount = 3;
+		this.m_goSelectTabs = new GameObject[nTabCount];
+		this.m_goSelectTabsOn = new GameObject[nTabCount];
+		this.m_goSelectTabsOff = new GameObject[nTabCount];
+		for (int i = 0; i < nTabCount; i++)
 		{
 			this.m_goSelectTabs[i] = this.m_goResultObject.transform.Find("Rank Background/TabBackground/").GetChild(i).gameObject;
 			this.m_goSelectTabsOn[i] = this.m_goSelectTabs[i].transform.GetChild(1).gameObject;

@@ -309,15 +309,15 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
         {
             string[] split = name.Split(' ');
             _nSelectIndex = int.Parse(split[3]) + 1;
-            PrefabSettingLevelData prfab = prefabSettingLevelDatas[_nSelectIndex - 1];
+            PrefabSettingLevelData prefab = prefabSettingLevelDatas[_nSelectIndex - 1];
 
             if (split[2].Equals("Plus"))
             {
-                prfab.UpValue();
+                prefab.UpValue();
             }
             else if (split[2].Equals("Minus"))
             {
-                prfab.DownValue();
+                prefab.DownValue();
             }
 
             SelectUpdate();

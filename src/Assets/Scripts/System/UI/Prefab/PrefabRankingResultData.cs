@@ -24,9 +24,7 @@ public class PrefabRankingResultData : MonoBehaviour
         byte b = byte.Parse(hex.Substring(4, 2), System.Globalization.NumberStyles.HexNumber);
         byte a = byte.Parse(hex.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
 
-        Color32 t_color = new Color32(r, g, b, a);
-
-        return t_color;
+        return new Color32(r, g, b, a);
     }
 
     //컴포넌트 정리 함수
