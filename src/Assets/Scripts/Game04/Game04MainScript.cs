@@ -30,7 +30,7 @@ public class Game04MainScript : MonoBehaviour
 
     void Awake()
     {
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Screen.SetResolution(1080, 1920, true);
     }
 

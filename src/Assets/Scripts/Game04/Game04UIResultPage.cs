@@ -58,16 +58,16 @@ public class Game04UIResultPage : SingletonA<Game04UIResultPage>
         SetActive(false);
     }
 
-    public void StartA(int a = 0)
+    public void StartA(int nDataIndex = 0)
     {
         m_nRet = 0;
         SetActive(true);
-        ResultShow(a);
+        ResultShow(nDataIndex);
         SingletonA<InputDisplay>.Instance.Clear();
         Singleton<ConnectPanel>.Instance.LockCursor(false);
     }
 
-    public void ResultShow(int a)
+    public void ResultShow(int nDataIndex)
     {
         m_transBackImage.localRotation = zeroQuaternion;
         nSelectIndex = 1;
@@ -76,7 +76,7 @@ public class Game04UIResultPage : SingletonA<Game04UIResultPage>
 
         for (int i = 0; i < m_scoreTexts.Length; i++)
         {
-            m_scoreTexts[i].text = ((int)Game04DataUtil.m_listPushData[a][5]).ToString();
+            m_scoreTexts[i].text = ((int)Game04DataUtil.m_listPushData[nDataIndex][5]).ToString();
         }
 
         if (Application.platform == RuntimePlatform.WindowsPlayer
@@ -84,7 +84,7 @@ public class Game04UIResultPage : SingletonA<Game04UIResultPage>
         {
             if (MHFileManager.ProcessCheck(Game04MainScript.strProcess) == true)
             {
-                Singleton<HttpHandler>.Instance.SendDataServer("game4", (int)Game04DataUtil.m_listPushData[a][5], (int)Game04DataUtil.m_listPushData[a][6], 1, Game04DataUtil.m_listPushData);
+                Singleton<HttpHandler>.Instance.SendDataServer("game4", (int)Game04DataUtil.m_listPushData[nDataIndex][5], (int)Game04DataUtil.m_listPushData[nDataIndex][6], 1, Game04DataUtil.m_listPushData);
             }
         }
     }
@@ -267,9 +267,9 @@ public class Game04UIResultPage : SingletonA<Game04UIResultPage>
         }
     }
 
-    public void ChangeButton(bool v)
+    public void ChangeButton(bool bOnShootPage)
     {
-        if (v)
+        if (bOnShootPage)
         {
             this.m_transBackImage.Rotate(this.backVector);
             this.m_goThreeBtn.transform.SetParent(Singleton<Game04UIShootPage>.Instance.m_goShootPanel.transform);

@@ -122,28 +122,28 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
 
     private void ReSize()
     {
-        int f = SingletonA<Config>.Instance.GetValueInt("nMoSize");
+        int nMoSize = SingletonA<Config>.Instance.GetValueInt("nMoSize");
 
-        float temp = (float)32 / (float)f;
-        float bsize = (float)SingletonA<Config>.Instance.GetValueInt("shotpointsize") * (float)0.02;
+        float fSizeRatio = (float)32 / (float)nMoSize;
+        float fShotPointSize = (float)SingletonA<Config>.Instance.GetValueInt("shotpointsize") * (float)0.02;
 
 
-        float bsize2 = bsize * temp;
+        float fPointSize = fShotPointSize * fSizeRatio;
 
-        m_goBulletPrefab.transform.localScale = new Vector3(bsize2, bsize2, bsize2);
+        m_goBulletPrefab.transform.localScale = new Vector3(fPointSize, fPointSize, fPointSize);
     }
 
     private void BulletAnimHide()
     {
-        Transform child = m_goBulletList.transform;
+        Transform tfBulletList = m_goBulletList.transform;
 
-        for (int i = child.childCount - 1; i >= 0; i--)
+        for (int i = tfBulletList.childCount - 1; i >= 0; i--)
         {
-            if (child.childCount - 1 > 0)
+            if (tfBulletList.childCount - 1 > 0)
             {
                
-                if (child.GetChild(i).GetComponentInChildren<PrefabBulletAnim>())
-                    child.GetChild(i).GetComponentInChildren<PrefabBulletAnim>().Hide();
+                if (tfBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>())
+                    tfBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>().Hide();
             }
             else
                 return;
@@ -532,15 +532,15 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
 
     private bool CheckUsedUpAllBullet()
     {
-        int fResult;
+        int nResult;
 
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
-            fResult = (int) Game04DataPlayer.fBulletCount - nMenuHitCount;
+            nResult = (int) Game04DataPlayer.fBulletCount - nMenuHitCount;
         else
-            fResult = (int) Game04DataPlayer.fHitBullet;
+            nResult = (int) Game04DataPlayer.fHitBullet;
 
 
-        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= fResult)
+        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= nResult)
         {
             if (!m_bTimeOut)
             {
@@ -619,7 +619,7 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
             SingletonA<Game04UINotifyPage>.Instance.SetNotifyText(m_sNotifyMessage);
             SingletonA<Game04UINotifyPage>.Instance.SetActive(true);
 
-            float fS = Game04DataPlayer.fTotalTime;
+            float fShootTime = Game04DataPlayer.fTotalTime;
             float fPoint = m_nPoint - (Game04DataPlayer.fTotalMissBullet * SingletonA<Setting>.Instance.GetValueInt("nPanelty"));
 
             int nGrade = 30;
@@ -636,16 +636,16 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
             
             m_nPoint = 0;
 
-            float[] DataTemp = new float[] { nGrade, 3f,
+            float[] fInfo = new float[] { nGrade, 3f,
             SingletonA<Setting>.Instance.GetValueInt("nPanelty"),
             Game04DataPlayer.fTotalHitBullet,
             Game04DataPlayer.fTotalMissBullet, 
             fPoint, 
             Game04DataPlayer.fTotalTime,
-            fS,
+            fShootTime,
             SingletonA<Setting>.Instance.GetValueInt("nPanelty")};
 
-            Game04DataUtil.m_listPushData.Insert(0, DataTemp);
+            Game04DataUtil.m_listPushData.Insert(0, fInfo);
              
             Singleton<BoxTimer>.Instance.SetUpView(false);
             m_nRet = 2;

@@ -164,19 +164,19 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         sNumber = sTargetName.Replace("TargetPlate_", "");
         sNumber = sNumber.Replace("Point", "");
 
-        int n;
-        int.TryParse(sNumber, out n);
+        int nPoint;
+        int.TryParse(sNumber, out nPoint);
 
-        if (n == 10)
-            n = SingletonA<Setting>.Instance.GetValueInt("nTargetPoint", 0);
-        else if (n == 9)
-            n = SingletonA<Setting>.Instance.GetValueInt("nTargetPoint", 1);
-        else if (n == 8)
-            n = SingletonA<Setting>.Instance.GetValueInt("nTargetPoint", 2);
+        if (nPoint == 10)
+            nPoint = SingletonA<Setting>.Instance.GetValueInt("nTargetPoint", 0);
+        else if (nPoint == 9)
+            nPoint = SingletonA<Setting>.Instance.GetValueInt("nTargetPoint", 1);
+        else if (nPoint == 8)
+            nPoint = SingletonA<Setting>.Instance.GetValueInt("nTargetPoint", 2);
 
-        m_nPoint += n;
+        m_nPoint += nPoint;
 
-        return n;
+        return nPoint;
     }
 
     private void ShootSound(string sType)
@@ -411,7 +411,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
                 {
                     Game05DataPlayer.fHitBullet++;
                     //배경에 붙인 이름으로 점수로 환산하는 함수
-                    int n = GetTargetPoint(go.name);
+                    int nPoint = GetTargetPoint(go.name);
                     sSoundName = "HitA";
 
                     if (!show)
@@ -420,7 +420,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
                     textBulletCount.text = (Game05DataPlayer.fBulletCount - nMenuHitCount).ToString();
 
                     if (SingletonA<Setting>.Instance.GetValueBool("bIsHitEffect"))
-                        movedText.StartMovingText(fPointX, fPointY, Color.gray, n, true);
+                        movedText.StartMovingText(fPointX, fPointY, Color.gray, nPoint, true);
 
                     break;
                 }
@@ -463,7 +463,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
     //탄알 숫자 갱신하기
     private void BulletNumberUIUpdate()
     {
-        float nBulletCount = 0;
+        float fBulletCount = 0;
 
         if (m_textBulletCount == null)
             return;
@@ -471,34 +471,34 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
             //발사한 갯수 센다
-            nBulletCount = (Game05DataPlayer.fBulletCount - nMenuHitCount);
+            fBulletCount = (Game05DataPlayer.fBulletCount - nMenuHitCount);
         }
         else
         {
             //명중한 갯수 센다
-            nBulletCount = Game05DataPlayer.fHitBullet;
+            fBulletCount = Game05DataPlayer.fHitBullet;
         }
 
         m_textBulletCount.text = (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex)
-            - (nBulletCount)) + "   /   " + SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex);
+            - (fBulletCount)) + "   /   " + SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex);
     }
 
 
     //총알을 남기지 않고 모두 소모한 경우
     private bool CheckUsedUpAllBullet()
     {
-        int n;
+        int nBulletCount;
 
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
-            n = (int)Game05DataPlayer.fBulletCount - nMenuHitCount;
+            nBulletCount = (int)Game05DataPlayer.fBulletCount - nMenuHitCount;
         }
         else
         {
-            n = (int)Game05DataPlayer.fHitBullet;
+            nBulletCount = (int)Game05DataPlayer.fHitBullet;
         }
 
-        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= n 
+        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= nBulletCount 
             && !m_bTimeOut)
         {
             m_sNotifyMessage = "GoodShoot";
@@ -588,7 +588,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         //점수판정
         float fTotalTime = Game05DataPlayer.fTotalTime;
 
-        float fTotalPoint = (float)(m_nPoint - Game05DataPlayer.fTotalMissBullet * SingletonA<Setting>.Instance.GetValueInt("nPanelty"));
+        float fTotalPoint = m_nPoint - Game05DataPlayer.fTotalMissBullet * SingletonA<Setting>.Instance.GetValueInt("nPanelty");
 
         int nLevel = 30;
         for(int i = 0; i < 30; ++i)
@@ -638,7 +638,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
             //발사한 갯수 센다
-            m_nNumberOfBulletFar += (int)Game05DataPlayer.fBulletCount- ((int)nMenuHitCount);
+            m_nNumberOfBulletFar += (int)Game05DataPlayer.fBulletCount- nMenuHitCount;
         }
         else
         {
