@@ -59,11 +59,11 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
         SetActive(false);
     }
 
-    public void StartA(int a = 0)
+    public void StartA(int nDataIndex = 0)
     {
         m_nRet = 0;
         SetActive(true);
-        ResultShow(a);
+        ResultShow(nDataIndex);
 
         SingletonA<InputDisplay>.Instance.Clear();
 
@@ -71,7 +71,7 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
     }
 
 
-    public void ResultShow(int a)
+    public void ResultShow(int nDataIndex)
     {
         m_transBackImage.localRotation = zeroQuaternion;
         nSelectIndex = 1;
@@ -82,7 +82,7 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
 
         for (int i = 0; i < m_scoreTexts.Length; i++)
         {
-            m_scoreTexts[i].text = ((int)Game06DataUtil.m_listPushData[a][5]).ToString();
+            m_scoreTexts[i].text = ((int)Game06DataUtil.m_listPushData[nDataIndex][5]).ToString();
         }
 
         if (Application.platform == RuntimePlatform.WindowsPlayer ||
@@ -90,7 +90,7 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
         {
             if (MHFileManager.ProcessCheck(Game06MainScript.strProcess) == true)
             {
-                Singleton<HttpHandler>.Instance.SendDataServer("game6", (int)Game06DataUtil.m_listPushData[a][5], (int)Game06DataUtil.m_listPushData[a][6], 1, Game06DataUtil.m_listPushData);
+                Singleton<HttpHandler>.Instance.SendDataServer("game6", (int)Game06DataUtil.m_listPushData[nDataIndex][5], (int)Game06DataUtil.m_listPushData[nDataIndex][6], 1, Game06DataUtil.m_listPushData);
             }
         }
     }
@@ -265,9 +265,9 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
         }
     }
 
-    public void ChangeButton(bool v)
+    public void ChangeButton(bool bOnShootPage)
     {
-        if (v)
+        if (bOnShootPage)
         {
             m_transBackImage.Rotate(backVector);
             m_goThreeBtn.transform.SetParent(Singleton<Game06UIShootPage>.Instance.m_goShootPanel.transform);

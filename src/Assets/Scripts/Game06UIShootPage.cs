@@ -53,17 +53,17 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
     public void StartA()
     {
         m_goShootPanel = GameObject.Find("PlayerUI").transform.Find("ShootPanel").gameObject;
-        Transform tfPlayerUI = m_goShootPanel.transform;
+        Transform tfShootPanel = m_goShootPanel.transform;
 
-        m_goBulletList = tfPlayerUI.Find("BulletList").gameObject;
+        m_goBulletList = tfShootPanel.Find("BulletList").gameObject;
 
-        m_goTarget = tfPlayerUI.Find("Target").gameObject;
+        m_goTarget = tfShootPanel.Find("Target").gameObject;
 
-        m_textBulletCount = tfPlayerUI.Find("BulletCountUI").GetComponentInChildren<Text>();
+        m_textBulletCount = tfShootPanel.Find("BulletCountUI").GetComponentInChildren<Text>();
 
         m_goBulletPrefab = Resources.Load<GameObject>("Prefab/Bullet");
         m_tfCanvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
-        movedText = tfPlayerUI.Find("HIT").GetComponent<MovedHitEFF>();
+        movedText = tfShootPanel.Find("HIT").GetComponent<MovedHitEFF>();
 
         _txtShowHead = GameObject.Find("Head Show Point Text").GetComponent<Text>();
         _txtShowLeftArm = GameObject.Find("Left Arm Show Point Text").GetComponent<Text>();
@@ -266,15 +266,15 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
             return "";
 
         GameObject[] goClickObject = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
-        float fSe = (float)m_tfCanvas.rect.width / Screen.width;
+        float fScale = m_tfCanvas.rect.width / Screen.width;
         // 총알 생성
 
         Game06DataPlayer.fBulletCount++;
         Text textBulletCount = null;
-        int n = ((int)Game06DataPlayer.fBulletCount - 1) - (int)Game06DataPlayer.fMouseBulletCount;
+        int nBulletIndex = ((int)Game06DataPlayer.fBulletCount - 1) - (int)Game06DataPlayer.fMouseBulletCount;
         if (show)
         {
-            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fSe, (fPointY - Screen.height / 2) * fSe));
+            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fScale, (fPointY - Screen.height / 2) * fScale));
 
 
 
@@ -283,7 +283,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
                 StartCoroutine(DisableBulletByTime(SingletonA<Setting>.Instance.GetValueFloat("fSoonBulletTime"), Game06DataPlayer.fBulletCount));
             }
 
-            textBulletCount = m_goBulletList.transform.GetChild(n).transform.Find("Count Text").GetComponent<Text>();
+            textBulletCount = m_goBulletList.transform.GetChild(nBulletIndex).transform.Find("Count Text").GetComponent<Text>();
         }
         else
             Game06DataPlayer.fMouseBulletCount++;
@@ -315,9 +315,9 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
             for (int i = goClickObject.Length - 1; i > -1; i--)
             {
 
-                GameObject goTmp = goClickObject[i];
+                GameObject goClicked = goClickObject[i];
 
-                if (goTmp.name.Contains("Menu Button"))
+                if (goClicked.name.Contains("Menu Button"))
                 {
                     SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
                     nMenuHitCount++;
@@ -332,7 +332,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
                     m_goSelectImages[nSelectIndex].SetActive(true);
                     break;
                 }
-                if (goTmp.name.Contains("Clear"))
+                if (goClicked.name.Contains("Clear"))
                 {
                     SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
                     AllUnSelectImage();
@@ -341,7 +341,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
                     ClearButtonAction();
                     break;
                 }
-                if (goTmp.name.Contains("CP"))
+                if (goClicked.name.Contains("CP"))
                 {
                     SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
                     AllUnSelectImage();
@@ -351,13 +351,13 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
                     break;
                 }
             
-                if (goTmp.name.Contains("TargetPlate"))
+                if (goClicked.name.Contains("TargetPlate"))
                 {
 
 
-                    int nPoint = GetTargetPoint(goTmp.name);
+                    int nPoint = GetTargetPoint(goClicked.name);
 
-                    if (goTmp.name.Equals("TargetPlate_1Point"))
+                    if (goClicked.name.Equals("TargetPlate_1Point"))
                     {
                         Game06DataPlayer.fMissBullet++;
                         sReturnValue = "MissA";
@@ -421,34 +421,34 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
 
     private void BulletNumberUIUpdate()
     {
-        float n = 0f;
+        float fUsedBullet = 0f;
         if (m_textBulletCount == null)
         {
             return;
         }
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
-            n = Game06DataPlayer.fBulletCount - nMenuHitCount;
+            fUsedBullet = Game06DataPlayer.fBulletCount - nMenuHitCount;
         }
         else
         {
-            n = Game06DataPlayer.fHitBullet;
+            fUsedBullet = Game06DataPlayer.fHitBullet;
         }
-        m_textBulletCount.text = (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) - n) + "   /   " + SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex);
+        m_textBulletCount.text = (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) - fUsedBullet) + "   /   " + SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex);
     }
 
     private bool CheckUsedUpAllBullet()
     {
-        int i;
+        int nUsedBullet;
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
-            i = (int)Game06DataPlayer.fBulletCount - nMenuHitCount;
+            nUsedBullet = (int)Game06DataPlayer.fBulletCount - nMenuHitCount;
         }
         else
         {
-            i = (int)Game06DataPlayer.fHitBullet;
+            nUsedBullet = (int)Game06DataPlayer.fHitBullet;
         }
-        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= i && !m_bTimeOut)
+        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= nUsedBullet && !m_bTimeOut)
         {
             m_sNotifyMessage = "GoodShoot";
             StartCoroutine(RoundEnd());
