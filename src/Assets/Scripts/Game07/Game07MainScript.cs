@@ -302,15 +302,15 @@ public class Game07MainScript : MonoBehaviour
             }
 			else if (Game07MainScript.eGAME_STATE == Game07MainScript.GAME_STATE.START)
 			{
-				int completedCounter = Singleton<Game07UIShootPage>.Instance.Proc();
-				if (completedCounter == 1 || completedCounter == 2)
+				int nResult = Singleton<Game07UIShootPage>.Instance.Proc();
+				if (nResult == 1 || nResult == 2)
 				{
 					Game07MainScript.eGAME_STATE = Game07MainScript.GAME_STATE.RESULT;
 					yield return new WaitForSeconds(1.0f);
 					Singleton<Game07UIShootPage>.Instance.Close();
 					Singleton<Game07UIResultPage>.Instance.StartShow(0);
 				}
-                else if (completedCounter==4)
+                else if (nResult==4)
                 {
                     Game07MainScript.eGAME_STATE = Game07MainScript.GAME_STATE.END;
                 }

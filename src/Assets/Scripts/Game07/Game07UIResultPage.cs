@@ -123,7 +123,7 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         BestResultUpdate();
         if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
             if (MHFileManager.ProcessCheck(Game07MainScript.strProcess))
-                HttpHandler.Instance.SendDataServer("game7", Convert.ToInt32(0), (int)Game07DataPlayer.fTotalTime, 1, Game07DataUtil.m_listPushData);
+                HttpHandler.Instance.SendDataServer("game7", 0, (int)Game07DataPlayer.fTotalTime, 1, Game07DataUtil.m_listPushData);
     }
 
     public void ResultReset()
@@ -143,20 +143,20 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         if (!m_goResultObject.activeSelf) return;
         if (Game07DataPlayer.nBestShootNum <= 0) return;
 
-        GameObject tempObj = MHScrollViewController.Instance.GetItem(Game07DataPlayer.nBestShootNum - 1);
-        if (tempObj == null) return;
-        _tempBestObj = tempObj.GetComponent<PrefabRankingResultData>();
+        GameObject goBestItem = MHScrollViewController.Instance.GetItem(Game07DataPlayer.nBestShootNum - 1);
+        if (goBestItem == null) return;
+        _tempBestObj = goBestItem.GetComponent<PrefabRankingResultData>();
         _tempBestObj.BestChange();
     }
 
     /// <summary>
     /// 결과에 Data 추가하기
     /// </summary>
-    public void AddtResultData()
+    public void AddResultData()
     {
         Game07DataPlayer.tTimeOfShoot = DateTime.Now;//이번에 눌렀던 총알 시간
         int nShot = Game07DataUtil.m_listPushData.size + 1;//이번 총알 번호 (메뉴 버튼 사격은 빼고)
-        PrefabRankingResultData tempData = MHScrollViewController.Instance.AddPrefabItem(m_goResultItem).GetComponent<PrefabRankingResultData>();//prefab item에 resultData가 있는 것을 불러옴
+        PrefabRankingResultData resultData = MHScrollViewController.Instance.AddPrefabItem(m_goResultItem).GetComponent<PrefabRankingResultData>();//prefab item에 resultData가 있는 것을 불러옴
         int Compare = 0;//이전 과 비교
 
         float fTimeInterval = (float)(Game07DataPlayer.tTimeOfShoot - Game07DataPlayer.tLastShootTime).TotalMilliseconds + 0.005f;          //이전 총알과 이번 총알의 시간 차이
@@ -182,21 +182,21 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         Game07DataPlayer.fShootTimeInterval = fTimeInterval;                          //이전 총알 사이의 시간차를 방금 계산한 것으로 업데이트
         Game07DataPlayer.tLastShootTime = DateTime.Now;                               //다음 계산할 총알의 이전 총알 시간 = 현재 시간
 
-        tempData.ChangeText(nShot,                                                                  //총알갯수b
+        resultData.ChangeText(nShot,                                                                //총알갯수b
             (float)(Game07DataPlayer.tTimeOfShoot - Game07DataPlayer.tStartTime).TotalMilliseconds + 0.005f,    //현재 시간 - 시작시간
             Game07DataPlayer.fShootTimeInterval,                                                    //방금	계산한 시간차	
             Compare,                                                                                        //'+' or '-' or '='
             Game07DataPlayer.bIsHit ? 1 : 0);
         //hit
 
-        float[] tempfloat = new float[] {
+        float[] aPushData = new float[] {
             nShot,
             6,
             (float)(Game07DataPlayer.tTimeOfShoot-Game07DataPlayer.tStartTime).TotalMilliseconds + 0.005f,
             Game07DataPlayer.fShootTimeInterval,
             Compare,
             Game07DataPlayer.bIsHit ? 1 : 0};                                                                                                                 //hit
-        Game07DataUtil.m_listPushData.Insert(nShot-1,tempfloat);
+        Game07DataUtil.m_listPushData.Insert(nShot-1,aPushData);
     }
 
     /// <summary>
@@ -420,10 +420,10 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
     /// <summary>
     /// 3버튼 모드 수정
     /// </summary>
-    /// <param name="v"></param>
-    public void ChangeButton(bool v)
+    /// <param name="bOnShootPage"></param>
+    public void ChangeButton(bool bOnShootPage)
     {
-        if (v)
+        if (bOnShootPage)
         {
             m_transBackImage.Rotate(backVector);
             m_goThreeBtn.transform.SetParent(Game07UIShootPage.Instance.m_goShootPanel.transform);

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
 {
     private GameObject m_goSelectPanel;                 //선택 페이지
-    private Image imageSaveProgess;                     //저장 프로세스bar
+    private Image imageSaveProgress;                    //저장 프로세스bar
     private GameObject imageSaveText;                   //저장됨 씀
 
     private int nSelectIndex;                           //선택한 index
@@ -33,9 +33,9 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
     {
         nSelectIndex = 0;
         m_goSelectPanel = GameObject.Find("SelectUIPanel");
-        imageSaveProgess = m_goSelectPanel.transform.Find("Save Btn/Save Progress Image").GetComponent<Image>();                 //저장 프로세스bar
-        imageSaveText = imageSaveProgess.transform.Find("Save Text").gameObject;                                                //저장됨 씀
-        imageSaveProgess.fillAmount = 0f;                                                                                       //저장바 = 0;
+        imageSaveProgress = m_goSelectPanel.transform.Find("Save Btn/Save Progress Image").GetComponent<Image>();                //저장 프로세스bar
+        imageSaveText = imageSaveProgress.transform.Find("Save Text").gameObject;                                               //저장됨 씀
+        imageSaveProgress.fillAmount = 0f;                                                                                      //저장바 = 0;
         imagesSave = new GameObject[2];                                                                                         //저장 image 2개
         imagesSave[0] = m_goSelectPanel.transform.Find("Save Btn/Save Background").gameObject;                                  //원래 저장됨
         imagesSave[1] = m_goSelectPanel.transform.Find("Save Btn/Saved Background").gameObject;                                 //저장됨 글씨
@@ -46,17 +46,17 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
 
         //목록
         itemTransform = m_goSelectPanel.transform.Find("Select Scroll View/Viewport/Content"); 
-        GameObject tempObj = Resources.Load("Prefab/Shoot Count Prefab") as GameObject;
+        GameObject shootCountPrefab = Resources.Load("Prefab/Shoot Count Prefab") as GameObject;
         PrefabShootCounts = new List<PrefabShootCount>();
         for (int i = 0; i < 20; i++)
         {
-            GameObject instance = Instantiate(tempObj, itemTransform);
+            GameObject instance = Instantiate(shootCountPrefab, itemTransform);
             instance.name = $"prefabShootCount {i + 1}";
-            PrefabShootCount Tempment = instance.AddComponent<PrefabShootCount>();
-            Tempment.SetUI();
-            Tempment.SetShootCount(i + 1);
-            Tempment.OnSelectPrefab(false);
-            PrefabShootCounts.Add(Tempment);
+            PrefabShootCount prefabShootCount = instance.AddComponent<PrefabShootCount>();
+            prefabShootCount.SetUI();
+            prefabShootCount.SetShootCount(i + 1);
+            prefabShootCount.OnSelectPrefab(false);
+            PrefabShootCounts.Add(prefabShootCount);
         }
 
         //upDown
@@ -132,7 +132,7 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
             imagesSave[1].SetActive(true);
         }
 
-        imageSaveProgess.fillAmount = 0f;
+        imageSaveProgress.fillAmount = 0f;
     }
 
     /// <summary>
@@ -153,11 +153,11 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
         //1.5초
         while (ft < 1.5f)
         {
-            imageSaveProgess.fillAmount += Time.deltaTime / 1.5f;
+            imageSaveProgress.fillAmount += Time.deltaTime / 1.5f;
             ft += Time.deltaTime;
 
-            if (imageSaveProgess.fillAmount >= 1f)
-                imageSaveProgess.fillAmount = 1f;
+            if (imageSaveProgress.fillAmount >= 1f)
+                imageSaveProgress.fillAmount = 1f;
 
             yield return null;
         }
@@ -230,15 +230,15 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
             }
             else if (obj.name.Contains("prefabShootCount"))     //불렛 갯수
             {
-                bool flag = false;
+                bool bHitBackOrArrow = false;
                 for (int j = 0; j < objs.Length; j++)
                 {
                     string name = objs[j].name;
                     if (name.Contains("Back")||name.Contains("Arrow"))
-                        flag = true;
+                        bHitBackOrArrow = true;
                 }
 
-                if (!flag)
+                if (!bHitBackOrArrow)
                 {
                     AudioPlayer.Instance.Play("Etc", "Button");
                     nCount = obj.GetComponent<PrefabShootCount>().nCount;
@@ -344,9 +344,9 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
     /// </summary>
     private void AllUnselect()
     {
-        foreach (PrefabShootCount PrefabShootCount in PrefabShootCounts)
+        foreach (PrefabShootCount prefabShootCount in PrefabShootCounts)
         {
-            PrefabShootCount.OnSelectPrefab(false);
+            prefabShootCount.OnSelectPrefab(false);
         }
     }
     /// <summary>

@@ -162,38 +162,38 @@ public class Game07UISettingPage : Singleton<Game07UISettingPage>
 
     private void OnValuesChange(bool isUP)
     {
-        int count = 0;
+        int nValue = 0;
         if(nSelectIndex == 0)
         {
-            count = int.Parse(inputFields[0].text);
+            nValue = int.Parse(inputFields[0].text);
             if(isUP)
             {
-                count += 5;
-                if(count>1000)
-                    count = 1000;
+                nValue += 5;
+                if(nValue>1000)
+                    nValue = 1000;
                 
             }else{
-                count -=5;
-                if(count < 10)
-                    count = 10;
+                nValue -=5;
+                if(nValue < 10)
+                    nValue = 10;
                 
             }
-            inputFields[0].text = count.ToString();
+            inputFields[0].text = nValue.ToString();
         }
         else if(nSelectIndex == 1)
         {
-            count = int.Parse(inputFields[1].text);
+            nValue = int.Parse(inputFields[1].text);
             if(isUP)
             {
-                count +=1;
-                if(count > 9999)
-                    count = 9999;
+                nValue +=1;
+                if(nValue > 9999)
+                    nValue = 9999;
             }else{
-                count -=1;
-                if(count < 1)
-                    count = 1;
+                nValue -=1;
+                if(nValue < 1)
+                    nValue = 1;
             }
-            inputFields[1].text = count.ToString();
+            inputFields[1].text = nValue.ToString();
         }
 
     }
@@ -274,30 +274,30 @@ public class Game07UISettingPage : Singleton<Game07UISettingPage>
         return true;
     }
 
-    private void IndexCheck(GameObject gameObject)
+    private void IndexCheck(GameObject goClicked)
     {
         OnAllUnselect();
-        if(gameObject.transform.parent.parent.name.Equals(parents[0]))
+        if(goClicked.transform.parent.parent.name.Equals(parents[0]))
         {
             nSelectIndex = 0;
-            if(gameObject.name.Equals(subParents[0]))
+            if(goClicked.name.Equals(subParents[0]))
             {
                 OnValuesChange(true);
-            }else if(gameObject.name.Equals(subParents[1]))
+            }else if(goClicked.name.Equals(subParents[1]))
             {
                 OnValuesChange(false);
             }
-        }else if(gameObject.transform.parent.parent.name.Equals(parents[1]))
+        }else if(goClicked.transform.parent.parent.name.Equals(parents[1]))
         {
             nSelectIndex = 1;
-            if(gameObject.name.Equals(subParents[0]))
+            if(goClicked.name.Equals(subParents[0]))
             {
                 OnValuesChange(true);
-            }else if(gameObject.name.Equals(subParents[1]))
+            }else if(goClicked.name.Equals(subParents[1]))
             {
                 OnValuesChange(false);
             }
-        }else if(gameObject.transform.parent.parent.name.Equals(parents[2]))
+        }else if(goClicked.transform.parent.parent.name.Equals(parents[2]))
         {
             nSelectIndex = 2;
             OnValuesChange();

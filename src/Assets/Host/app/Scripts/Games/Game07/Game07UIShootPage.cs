@@ -77,8 +77,8 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
     private void ReSize()
     {
         int nSize =SingletonA<Config>.Instance.GetValueInt("nMoSize");
-        float fMultipler = 32f/nSize;
-        float fSize = SingletonA<Config>.Instance.GetValueInt("shotpointsize")*0.02f*fMultipler;
+        float fMultiplier = 32f/nSize;
+        float fSize = SingletonA<Config>.Instance.GetValueInt("shotpointsize")*0.02f*fMultiplier;
         m_goBulletPrefab.transform.localScale = new Vector3(fSize,fSize,fSize);
     }
 
@@ -135,7 +135,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
         m_nRet = nRet;
     }
 
-    public void SetBulletCountUIAcitve(bool bActive)
+    public void SetBulletCountUIActive(bool bActive)
     {
         m_goBulletCountUI.SetActive(bActive);
     }
@@ -180,12 +180,12 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
         Game07DataPlayer.ResetTotalData();
         Singleton<Game07UIResultPage>.Instance.ResultReset();
 
-        GameObject _obj = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
-        TalraLiaObjectManager.ChildDisable(m_goTarget, _obj.name);
+        GameObject _goCurRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
+        TalraLiaObjectManager.ChildDisable(m_goTarget, _goCurRoundTarget.name);
 
         SetActive(true);
         BulletNumberUIUpdate();
-        SetBulletCountUIAcitve(false);
+        SetBulletCountUIActive(false);
         StartCoroutine(BulletDestroy());
         SingletonA<Game07UINotifyPage>.Instance.SetActive(true);
         SingletonA<Game07UINotifyPage>.Instance.SetNotifyText("StandBy");
@@ -239,7 +239,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
         }
         if (!m_goBulletCountUI.activeSelf)
         {
-            SetBulletCountUIAcitve(true);
+            SetBulletCountUIActive(true);
         }
 
         if (!m_bIsRound)
@@ -249,25 +249,25 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
 
         GameObject[] _goHitObjects = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
 
-        float fScalePersent = m_tfCanvas.rect.width / Screen.width;
+        float fCanvasScale = m_tfCanvas.rect.width / Screen.width;
 
         Game07DataPlayer.fBulletCount++;
 
-        Text _textRet = null;
+        Text _textCount = null;
 
-        int _nChildCount = (int)Game07DataPlayer.fBulletCount - 1 - (int)Game07DataPlayer.fMouseBulletCount; //현재 bullet 인덱스
+        int _nBulletIndex = (int)Game07DataPlayer.fBulletCount - 1 - (int)Game07DataPlayer.fMouseBulletCount; //현재 bullet 인덱스
 
         if (show)
         {
             TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab,
-                new Vector2((fPointX - Screen.width / 2) * fScalePersent, (fPointY - Screen.height / 2) * fScalePersent));
+                new Vector2((fPointX - Screen.width / 2) * fCanvasScale, (fPointY - Screen.height / 2) * fCanvasScale));
 
             // 빨리 사라지기
             if (SingletonA<Setting>.Instance.GetValueBool("bIsSoonBullet", m_nRoundIndex))
             {
                 StartCoroutine(DisableBulletByTime(SingletonA<Setting>.Instance.GetValueFloat("fSoonBulletTime"), Game07DataPlayer.fBulletCount));
             }
-            _textRet = m_goBulletList.transform.GetChild(_nChildCount).transform.Find("Count Text").GetComponent<Text>();
+            _textCount = m_goBulletList.transform.GetChild(_nBulletIndex).transform.Find("Count Text").GetComponent<Text>();
         } else
         {
             Game07DataPlayer.fMouseBulletCount++;
@@ -286,15 +286,15 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
             Game07DataPlayer.bIsHit = false;
             if (show)
             {
-                _textRet.text = (Game07DataPlayer.fBulletCount-nMenuHitCount).ToString();
-                _textRet.color = Game07DataUtil.HexToColor("79C12FFF");
+                _textCount.text = (Game07DataPlayer.fBulletCount-nMenuHitCount).ToString();
+                _textCount.color = Game07DataUtil.HexToColor("79C12FFF");
             }
             _sSound = "MissB";
             _bIsHit = false;
         }
         else
         {
-            bool visited = false;
+            bool _bMissCounted = false;
             for (int _n = _goHitObjects.Length - 1; _n > -1; _n--)
             {
                 GameObject _goHit = _goHitObjects[_n];
@@ -337,7 +337,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
                     Game07DataPlayer.bIsHit = true;
                     if (show)
                     {
-                        _textRet.text = (Game07DataPlayer.fBulletCount-nMenuHitCount).ToString();
+                        _textCount.text = (Game07DataPlayer.fBulletCount-nMenuHitCount).ToString();
                     }
                     _sSound = "HitB";
                     _bIsHit = true;
@@ -345,18 +345,18 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
                 }
                 else
                 {
-                    if (visited)
+                    if (_bMissCounted)
                     {
                         continue;
                     }
-                    visited = true;
+                    _bMissCounted = true;
                     // 빗나간 경우
                     Game07DataPlayer.fMissBullet++;
                     Game07DataPlayer.bIsHit = false;
                     if (show)
                     {
-                        _textRet.text = (Game07DataPlayer.fBulletCount - nMenuHitCount).ToString();
-                        _textRet.color = Game07DataUtil.HexToColor("79C12FFF");
+                        _textCount.text = (Game07DataPlayer.fBulletCount - nMenuHitCount).ToString();
+                        _textCount.color = Game07DataUtil.HexToColor("79C12FFF");
                     }
                     _sSound = "MissA";
                     _bIsHit = false;
@@ -375,7 +375,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
         {
             return _sSound;
         }
-        Singleton<Game07UIResultPage>.Instance.AddtResultData();
+        Singleton<Game07UIResultPage>.Instance.AddResultData();
         BulletNumberUIUpdate();
         CheckUsedUpAllBullet();
         if (show)
@@ -387,36 +387,36 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
 
     private void BulletNumberUIUpdate()
     {
-        float _fTempBulletCount = 0.0f;
+        float _fUsedBulletCount = 0.0f;
         if (m_textBulletCount == null)
         {
             return;
         }
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
-            _fTempBulletCount = Game07DataPlayer.fBulletCount;
+            _fUsedBulletCount = Game07DataPlayer.fBulletCount;
         }
         else
         {
-            _fTempBulletCount = Game07DataPlayer.fHitBullet;
+            _fUsedBulletCount = Game07DataPlayer.fHitBullet;
         }
 
-        m_textBulletCount.text = (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) - _fTempBulletCount) + "   /   " + SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex);
+        m_textBulletCount.text = (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) - _fUsedBulletCount) + "   /   " + SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex);
     }
 
     private bool CheckUsedUpAllBullet()
     {
-        int _nTempBulletCount = 0;
+        int _nUsedBulletCount = 0;
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
-            _nTempBulletCount = (int)Game07DataPlayer.fBulletCount;
+            _nUsedBulletCount = (int)Game07DataPlayer.fBulletCount;
         }
         else
         {
-            _nTempBulletCount = (int)Game07DataPlayer.fHitBullet;
+            _nUsedBulletCount = (int)Game07DataPlayer.fHitBullet;
         }
 
-        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= _nTempBulletCount && !m_bTimeOut)
+        if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nRoundIndex) <= _nUsedBulletCount && !m_bTimeOut)
         {
             StartCoroutine(RoundEnd());
             return true;
