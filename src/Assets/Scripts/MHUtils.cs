@@ -46,9 +46,9 @@ public class MHUtils : MonoBehaviour
         string strHour = strKor.Substring(0, indexTime);
         strKor = strKor.Substring(indexTime + 1, strKor.Length - (indexTime + 1));
         int indexMin = strKor.IndexOf('분');
-        string strMinit = strKor.Substring(0, indexMin);
+        string strMinute = strKor.Substring(0, indexMin);
 
-        return new TimeSpan(int.Parse(strDay), int.Parse(strHour), int.Parse(strMinit), 0);
+        return new TimeSpan(int.Parse(strDay), int.Parse(strHour), int.Parse(strMinute), 0);
     }
 
     public static Camera GetCamera(string name)
@@ -106,8 +106,7 @@ public class MHUtils : MonoBehaviour
 
     public static int Length(object obj)
     {
-        int nSize = System.Runtime.InteropServices.Marshal.SizeOf(obj);
-        return nSize;
+        return System.Runtime.InteropServices.Marshal.SizeOf(obj);
     }
 
     public static Byte[] StructToByte(object obj)

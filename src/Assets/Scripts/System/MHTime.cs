@@ -55,10 +55,10 @@ public class MHTime : Singleton<MHTime>
         return Count(ref t, type);
     }
 
-    public bool Count(ref TimeSpan elapsed, ECountType type)
+    public bool Count(ref TimeSpan remaining, ECountType type)
     {
         double left = m_dEnd - Now();
-        elapsed = TimeSpan.FromSeconds(Math.Max(0, left));
+        remaining = TimeSpan.FromSeconds(Math.Max(0, left));
         return left > 1e-9;
     }
 

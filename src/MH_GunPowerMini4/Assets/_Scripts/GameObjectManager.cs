@@ -102,16 +102,16 @@ public class TalraLiaObjectManager
         UnityEngine.EventSystems.PointerEventData pointerEventData = new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current);
         //Create a list of Raycast Results
 
-        List<UnityEngine.EventSystems.RaycastResult> listRaycaseResults = new List<UnityEngine.EventSystems.RaycastResult>();
+        List<UnityEngine.EventSystems.RaycastResult> listRaycastResults = new List<UnityEngine.EventSystems.RaycastResult>();
 
         //Raycast using the Graphics Raycaster and mouse click position
 
         pointerEventData.position = vInputVector;
-        gr.Raycast(pointerEventData, listRaycaseResults);
+        gr.Raycast(pointerEventData, listRaycastResults);
 
         //Evaluate the results 
 
-        foreach (UnityEngine.EventSystems.RaycastResult rayResult in listRaycaseResults)
+        foreach (UnityEngine.EventSystems.RaycastResult rayResult in listRaycastResults)
         {
             if (rayResult.gameObject != null && rayResult.gameObject.GetComponent<BoxCollider2D>())
             {
@@ -407,7 +407,7 @@ public class TalraLiaObjectManager
     /// IsHierarchy가 (Hierarchy 뷰에서 처럼)true이면, 부모 오브젝트가 비활성일 경우 활성화 여부를 찾지 않습니다.
     /// IsHierarchy가 (애니메이션 파일처럼)false이면, 부모 오브젝트가 비활성일 경우에도 활성화 여부를 찾습니다. 
     /// </summary>
-    public static int GetActiveChildIndex(GameObject parent, bool IsHierarchy = false)
+    public static int GetActiveChildCount(GameObject parent, bool IsHierarchy = false)
     {
         int ret = 0;
         if (parent == null)
@@ -441,7 +441,7 @@ public class TalraLiaObjectManager
     }
 
     /// <summary>
-    /// (GetActiveChildIndex) 자식 오브젝트 중 활성화 되어 있는 오브젝트들을  List에 저장하여 반환합니다.
+    /// (GetActiveChildCount) 자식 오브젝트 중 활성화 되어 있는 오브젝트들을  List에 저장하여 반환합니다.
     /// IsHierarchy가 (Hierarchy 뷰에서 처럼)true이면, 부모 오브젝트가 비활성일 경우 활성화 여부를 찾지 않습니다.
     /// IsHierarchy가 (애니메이션 파일처럼)false이면, 부모 오브젝트가 비활성일 경우에도 활성화 여부를 찾습니다. 
     /// </summary>

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class Setting : SingletonA<Setting>
 {
-    private string paths;
+    private string m_strSettingName;
     private JsonObject m_json;
 
     private Setting()
@@ -19,13 +19,13 @@ public class Setting : SingletonA<Setting>
 
     public void Load(string setting)
     {
-        paths = setting;
+        m_strSettingName = setting;
         m_json = MHFileManager.ReadGameConfig(setting);
     }
 
     public void Save()
     {
-        MHFileManager.Write($"Output/{paths}", m_json);
+        MHFileManager.Write($"Output/{m_strSettingName}", m_json);
     }
 
     public bool GetValueBool(string key)
@@ -43,17 +43,17 @@ public class Setting : SingletonA<Setting>
             return false;
         }
 
-        bool bIs = false;
+        bool bValue = false;
         if(arr.Equals("False"))
         {
-            bIs = false;
+            bValue = false;
         }
         else if(arr.Equals("True"))
         {
-            bIs = true;
+            bValue = true;
         }
 
-        return bIs;
+        return bValue;
     }
 
     public int GetValueInt(string key)

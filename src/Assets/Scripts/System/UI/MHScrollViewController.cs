@@ -113,9 +113,9 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
         m_bIsScrollToPage = bIsScrollToPage;
     }
 
-    public void SetNumberOfItemToBringSize(int nNumberOfItemToBringHeight)
+    public void SetNumberOfItemToBringSize(int nNumberOfItemToBringSize)
     {
-        m_nNumberOfItemToBringSize = nNumberOfItemToBringHeight;
+        m_nNumberOfItemToBringSize = nNumberOfItemToBringSize;
     }
 
     public void SetIsRowMove(bool bIsRowMove)
@@ -540,7 +540,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
             return false;
         }
 
-        GameObject DefaultObject = scrollViewObject.transform.GetChild(0).GetChild(0).gameObject;
+        GameObject contentObject = scrollViewObject.transform.GetChild(0).GetChild(0).gameObject;
 
         GameObject newObject = new GameObject();
 
@@ -549,7 +549,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
         newObject.GetComponent<BoxCollider2D>().size = newObject.GetComponent<RectTransform>().sizeDelta;
 
 
-        newObject = TalraLiaObjectManager.AddChild(DefaultObject, newObject);
+        newObject = TalraLiaObjectManager.AddChild(contentObject, newObject);
 
         m_nSetting = 1;
         SettingScrollView();
@@ -572,13 +572,13 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
         }
 
         GameObject newObject = UnityEngine.Object.Instantiate(prefab);
-        GameObject DefaultObject = m_goScrollView.transform.GetChild(0).GetChild(0).gameObject;
+        GameObject contentObject = m_goScrollView.transform.GetChild(0).GetChild(0).gameObject;
 
         newObject.AddComponent<BoxCollider2D>();
         newObject.GetComponent<BoxCollider2D>().size = newObject.GetComponent<RectTransform>().sizeDelta;
 
 
-        newObject = TalraLiaObjectManager.AddChild(DefaultObject, newObject);
+        newObject = TalraLiaObjectManager.AddChild(contentObject, newObject);
 
         m_nSetting = 1;
         SettingScrollView();

@@ -38,16 +38,16 @@ public class MovedHitEFF : MonoBehaviour
         MoveHitPos(-100f, -100f);
     }
 
-    public void StartMovingText(float fPointX, float fPointY, bool isHIT, bool m_bIsRound)
+    public void StartMovingText(float fPointX, float fPointY, bool isHIT, bool bIsRound)
     {
-        this.m_bIsRound = m_bIsRound;
+        this.m_bIsRound = bIsRound;
         MoveHitPos(fPointX, fPointY);
         StartCoroutine(MovingText(isHIT));
     }
 
-    public void StartMovingText(float fPointX, float fPointY, Color color, int num, bool m_bIsRound, bool bonus = false)
+    public void StartMovingText(float fPointX, float fPointY, Color color, int nPoint, bool bIsRound, bool bonus = false)
     {
-        this.m_bIsRound = m_bIsRound;
+        this.m_bIsRound = bIsRound;
 
         if (bonus)
         {
@@ -62,7 +62,7 @@ public class MovedHitEFF : MonoBehaviour
             isMovingText = false;
         }
              
-        coMovingText = StartCoroutine(MovingText(color, num, bonus));
+        coMovingText = StartCoroutine(MovingText(color, nPoint, bonus));
     }
 
     public void MoveHitPos(float fPointX, float fPointY)
@@ -116,7 +116,7 @@ public class MovedHitEFF : MonoBehaviour
         }
     }
 
-    IEnumerator MovingText(Color color, int num, bool isBonus)
+    IEnumerator MovingText(Color color, int nPoint, bool isBonus)
     {
         textMeshProUGUI.enabled = true;
 
@@ -131,15 +131,15 @@ public class MovedHitEFF : MonoBehaviour
             textMeshProUGUI.enabled = false;
             bonusImage.SetActive(true);
         }
-        if (num > 2)
+        if (nPoint > 2)
         {
             greenImage.SetActive(true);
         }
-        else if (num > 1)
+        else if (nPoint > 1)
         {
             blueImage.SetActive(true);
         }
-        else if (num > 0)
+        else if (nPoint > 0)
         {
             redImage.SetActive(true);
         }
@@ -170,15 +170,15 @@ public class MovedHitEFF : MonoBehaviour
         }
 
         bonusImage.SetActive(false);
-        if (num > 2)
+        if (nPoint > 2)
         {
             greenImage.SetActive(false);
         }
-        else if (num > 1)
+        else if (nPoint > 1)
         {
             blueImage.SetActive(false);
         }
-        else if (num > 0)
+        else if (nPoint > 0)
         {
             redImage.SetActive(false);
         }

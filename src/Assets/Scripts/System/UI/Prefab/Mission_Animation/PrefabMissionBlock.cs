@@ -67,8 +67,8 @@ public class PrefabMissionBlock : MonoBehaviour
         nHitIndex = i;
     }
 
-    internal void OnHitChar(char v)
+    internal void OnHitChar(char cChar)
     {
-        cHitChar = v;
+        cHitChar = cChar;
     }
 }
