@@ -197,7 +197,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 		if (show)
         {
 			SingletonA<InputDisplay>.Instance.Display(x, y);
-			StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(waitForSeconds));
+			StartCoroutine(SingletonA<InputDisplay>.Instance.HideObject(waitForSeconds));
 		}
 		if (clickedObject2D == null)
 		{

@@ -263,7 +263,7 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
         {
             //객체 겹쳐진 버튼 구분
             InputDisplay.Instance.Display(x, y);
-            StartCoroutine(InputDisplay.Instance.HideObjcet(wait));
+            StartCoroutine(InputDisplay.Instance.HideObject(wait));
         }
         if (obj == null)
         {

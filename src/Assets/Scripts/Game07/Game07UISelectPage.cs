@@ -208,7 +208,7 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
 
         //절대 값 표시 삭제
         InputDisplay.Instance.Display(x, y);
-        StartCoroutine(InputDisplay.Instance.HideObjcet(wait));
+        StartCoroutine(InputDisplay.Instance.HideObject(wait));
 
         GameObject[] objs = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
 

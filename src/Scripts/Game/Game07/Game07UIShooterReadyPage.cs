@@ -111,7 +111,7 @@ public class Game07UIShooterReadyPage : Singleton<Game07UIShooterReadyPage>
 		if (show)
 		{
 			SingletonA<InputDisplay>.Instance.Display(x, y);
-			StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(wait));
+			StartCoroutine(SingletonA<InputDisplay>.Instance.HideObject(wait));
 		}
 
 		GameObject[] goClickObjects = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);

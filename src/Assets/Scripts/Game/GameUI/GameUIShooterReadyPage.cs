@@ -506,7 +506,7 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
         if (show)
         {
             SingletonA<InputDisplay>.Instance.Display(x, y);
-            StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(waitForSeconds));
+            StartCoroutine(SingletonA<InputDisplay>.Instance.HideObject(waitForSeconds));
         }
 
         if (obj == null)
@@ -521,7 +521,7 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
             nGroupIndex = 0;
             GroupIndexSelect();
             RandomUserName();
-            StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(null));
+            StartCoroutine(SingletonA<InputDisplay>.Instance.HideObject(null));
             SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
             return true;
         }
@@ -531,7 +531,7 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
             GroupIndexSelect();
             nDialKeyIndex = Int32.Parse(obj.name.Split(' ')[2]) - 1;
             ClickKeyNumber();
-            StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(null));
+            StartCoroutine(SingletonA<InputDisplay>.Instance.HideObject(null));
             SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
             return true;
         }

@@ -37,7 +37,7 @@ public class InputDisplay : SingletonA<InputDisplay>
         TalraLiaObjectManager.CreateGameObject(m_goInputDisplay, m_goBulletPrefab, m_vec);
     }
 
-    public IEnumerator HideObjcet(WaitForSeconds wait)
+    public IEnumerator HideObject(WaitForSeconds wait)
     {
         if(wait == null)
         {
