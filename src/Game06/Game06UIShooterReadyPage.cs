@@ -132,7 +132,7 @@ public class Game06UIShooterReadyPage : Singleton<Game06UIShooterReadyPage>
 
     public bool UIOnClick(float x, float y, bool show)
     {
-        GameObject goClickedButton = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject goClickedButton = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (!m_goShooterReadyPanel.activeInHierarchy)
             return false;

@@ -87,7 +87,7 @@ public class Game06UIWarningPage : Singleton<Game06UIWarningPage>
         if (!m_goWarningPanel.activeInHierarchy)
             return false;
 
-        GameObject goClickedButton = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject goClickedButton = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
         
         InputDisplay.Instance.Display(x, y);
 

@@ -27,7 +27,7 @@ public class Game06UINotifyPage : SingletonA<Game06UINotifyPage>
 
     public void SetNotifyText(string sNotifyText)
     {
-        GameObject goTextObject = TalraLiaObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
+        GameObject goTextObject = GameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
         if (goTextObject == null)
         {
             return;
@@ -41,7 +41,7 @@ public class Game06UINotifyPage : SingletonA<Game06UINotifyPage>
             goTextObject.GetComponent<Animator>().speed = 2.0f;
         }
         goTextObject.SetActive(true);
-        TalraLiaObjectManager.ChildDisable(m_goNotifyObject, goTextObject.name);
+        GameObjectManager.ChildDisable(m_goNotifyObject, goTextObject.name);
     }
 
     public void Close()

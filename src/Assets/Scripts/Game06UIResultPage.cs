@@ -97,7 +97,7 @@ public class Game06UIResultPage : SingletonA<Game06UIResultPage>
 
     public bool UIOnClick(float x, float y, bool show)
     {
-        GameObject goObject = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject goObject = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (m_nRet != 5)
         {

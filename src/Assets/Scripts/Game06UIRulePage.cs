@@ -31,7 +31,7 @@ public class Game06UIRulePage : Singleton<Game06UIRulePage>
 
     public bool UIOnClick(float x, float y)
     {
-        GameObject goObject = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject goObject = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (m_goRulePanel.activeInHierarchy == false) { return false; }
 

@@ -116,7 +116,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
     {
         if (m_goBulletList.transform.childCount > 0)
         {
-            TalraLiaObjectManager.AllChildDestroy(m_goBulletList);
+            GameObjectManager.AllChildDestroy(m_goBulletList);
         }
         yield return null;
     }
@@ -223,7 +223,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
 
         GameObject goTargetShow = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
 
-        TalraLiaObjectManager.ChildDisable(m_goTarget, goTargetShow.name);
+        GameObjectManager.ChildDisable(m_goTarget, goTargetShow.name);
 
         SetActive(true);
 
@@ -265,7 +265,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
         else
             return "";
 
-        GameObject[] goClickObject = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
+        GameObject[] goClickObject = GameObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
         float fScale = m_tfCanvas.rect.width / Screen.width;
         // 총알 생성
 
@@ -274,7 +274,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
         int nBulletIndex = ((int)Game06DataPlayer.fBulletCount - 1) - (int)Game06DataPlayer.fMouseBulletCount;
         if (show)
         {
-            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fScale, (fPointY - Screen.height / 2) * fScale));
+            GameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fScale, (fPointY - Screen.height / 2) * fScale));
 
 
 

@@ -188,7 +188,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
         {
 			return false;
         }
-		GameObject clickedObject2D = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+		GameObject clickedObject2D = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 		if (!this.m_goResultObject.activeInHierarchy)
 		{
 			return false;

@@ -33,7 +33,7 @@ public class GameUIRulePage : Singleton<GameUIRulePage>
 
 	public bool UIOnClick(float x, float y)
 	{
-		GameObject clickedObject2D = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+		GameObject clickedObject2D = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 		if (!this.m_goRulePanel.activeInHierarchy)
 		{
 			return false;

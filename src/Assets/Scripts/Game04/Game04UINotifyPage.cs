@@ -27,7 +27,7 @@ public class Game04UINotifyPage : SingletonA<Game04UINotifyPage>
 
     public void SetNotifyText(string sNotifyText)
     {
-        GameObject goSetNotifyObject = TalraLiaObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
+        GameObject goSetNotifyObject = GameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
         if (goSetNotifyObject == null) return;
         if (sNotifyText.Equals("StandBy"))
         {
@@ -38,7 +38,7 @@ public class Game04UINotifyPage : SingletonA<Game04UINotifyPage>
             goSetNotifyObject.GetComponent<Animator>().speed = 2f;
         }
         goSetNotifyObject.SetActive(true);
-        TalraLiaObjectManager.ChildDisable(m_goNotifyObject, goSetNotifyObject.name);
+        GameObjectManager.ChildDisable(m_goNotifyObject, goSetNotifyObject.name);
     }
 
     public void Close()

@@ -91,7 +91,7 @@ public class Game04UIResultPage : SingletonA<Game04UIResultPage>
 
     public bool UIOnClick(float x, float y, bool show)
     {
-        GameObject clickedObject = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject clickedObject = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
         //처음 View에서 endgame
         if (m_nRet == 5)
         {

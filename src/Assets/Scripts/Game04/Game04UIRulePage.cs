@@ -29,7 +29,7 @@ public class Game04UIRulePage : Singleton<Game04UIRulePage>
 
     public bool UIOnClick(float x, float y)
     {
-        GameObject clickedObject = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject clickedObject = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (m_goRulePanel.activeInHierarchy == false) return false;
 

@@ -153,7 +153,7 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
     private IEnumerator BulletDestroy()
     {
         if (m_goBulletList.transform.childCount > 0)
-            TalraLiaObjectManager.AllChildDestroy(m_goBulletList);
+            GameObjectManager.AllChildDestroy(m_goBulletList);
 
         yield return null;
     }
@@ -246,7 +246,7 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
         StartCoroutine(BulletDestroy());
 
         GameObject goUIPlate = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
-        TalraLiaObjectManager.ChildDisable(m_goTarget, goUIPlate.name);
+        GameObjectManager.ChildDisable(m_goTarget, goUIPlate.name);
 
         SetActive(true);
         BulletNumberUIUpdate();
@@ -288,7 +288,7 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
         else
             return "";
 
-        GameObject goOriginObj = TalraLiaObjectManager.GetClickedObject2D(new Vector2(fPointX, fPointY), Camera.main);
+        GameObject goOriginObj = GameObjectManager.GetClickedObject2D(new Vector2(fPointX, fPointY), Camera.main);
 
         float fRatio = m_tfCanvas.rect.width / Screen.width;
 
@@ -299,7 +299,7 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
         int nIndex = (int)Game04DataPlayer.fBulletCount - 1 - (int)Game04DataPlayer.fMouseBulletCount;
         if (show)
         {
-            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab,new Vector2((fPointX - Screen.width / 2) * fRatio, (fPointY - Screen.height / 2) * fRatio));
+            GameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab,new Vector2((fPointX - Screen.width / 2) * fRatio, (fPointY - Screen.height / 2) * fRatio));
 
             if (SingletonA<Setting>.Instance.GetValueBool("bIsSoonBullet", m_nRoundIndex))
                 StartCoroutine(DisableBulletByTime(SingletonA<Setting>.Instance.GetValueFloat("fSoonBulletTime"), Game04DataPlayer.fBulletCount));

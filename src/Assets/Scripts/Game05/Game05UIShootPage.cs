@@ -127,7 +127,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
     {
         if (m_goBulletList.transform.childCount > 0)
         {
-            TalraLiaObjectManager.AllChildDestroy(m_goBulletList);
+            GameObjectManager.AllChildDestroy(m_goBulletList);
         }
 
         yield return null;
@@ -254,7 +254,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
 
         GameObject goTargetPlatePanel = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
         //다른 타켓 끄기
-        TalraLiaObjectManager.ChildDisable(m_goTarget, goTargetPlatePanel.name);
+        GameObjectManager.ChildDisable(m_goTarget, goTargetPlatePanel.name);
 
         SetActive(true);
         BulletNumberUIUpdate();
@@ -301,7 +301,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         //클릭한 위치로부터 2d 레이어에 표시된 gameObject의 모든 정보를 받아옵니다.
         var cam = Camera.main;
 
-        GameObject[] gos = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), cam);
+        GameObject[] gos = GameObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), cam);
 
         float fScaleRatio = (m_tfCanvas.rect.width / Screen.width);
 
@@ -311,7 +311,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
         if (show)
         {
             //십자선 Instantiate
-            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fScaleRatio, (fPointY - Screen.height / 2) * fScaleRatio));
+            GameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fScaleRatio, (fPointY - Screen.height / 2) * fScaleRatio));
 
             if (SingletonA<Setting>.Instance.GetValueBool("bIsSoonBullet", m_nRoundIndex))
             {

@@ -30,7 +30,7 @@ public class Game07UINotifyPage : SingletonA<Game07UINotifyPage>
     //글자 표시하기.
 	public void SetNotifyText(string sNotifyText)
 	{
-		GameObject textObj = TalraLiaObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
+		GameObject textObj = GameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
         if (textObj == null)
         {
             return;
@@ -40,7 +40,7 @@ public class Game07UINotifyPage : SingletonA<Game07UINotifyPage>
         else
             textObj.GetComponent<Animator>().speed = 2;
         textObj.SetActive(true);
-        TalraLiaObjectManager.ChildDisable(m_goNotifyObject, textObj.name);
+        GameObjectManager.ChildDisable(m_goNotifyObject, textObj.name);
 	}
 
     public void Close()

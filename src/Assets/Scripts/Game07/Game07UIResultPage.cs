@@ -208,7 +208,7 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
     /// <returns></returns>
     public bool UIOnClick(float x, float y, bool show)
     {
-        GameObject obj = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject obj = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
         if (m_nRet != 5)
         {
             if (!m_goResultObject.activeInHierarchy)//결과창이 

@@ -46,7 +46,7 @@ public class Game07UIRulePage : Singleton<Game07UIRulePage>
         if (!m_goRulePanel.activeInHierarchy)
             return false;
 
-        GameObject obj = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject obj = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         InputDisplay.Instance.Display(x, y);
 

@@ -210,7 +210,7 @@ public class Game07UISelectPage : Singleton<Game07UISelectPage>    //gauge page
         InputDisplay.Instance.Display(x, y);
         StartCoroutine(InputDisplay.Instance.HideObject(wait));
 
-        GameObject[] objs = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
+        GameObject[] objs = GameObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
 
         if (objs == null)
         {

@@ -3,7 +3,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class TalraLiaObjectManager
+public class GameObjectManager
 {
     public static GameObject AddChild(GameObject parent, GameObject child)
     {

@@ -114,7 +114,7 @@ public class Game07UIShooterReadyPage : Singleton<Game07UIShooterReadyPage>
 			StartCoroutine(SingletonA<InputDisplay>.Instance.HideObject(wait));
 		}
 
-		GameObject[] goClickObjects = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
+		GameObject[] goClickObjects = GameObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
 
 		if (goClickObjects == null)
 		{

@@ -82,7 +82,7 @@ public class Game07UIWarningPage : Singleton<Game07UIWarningPage>
 
     public bool UIOnClick(float x, float y)
     {
-		GameObject goClickedObject = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+		GameObject goClickedObject = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (!m_goWarningPanel.activeInHierarchy) return false;
 

@@ -124,7 +124,7 @@ public class GameUINoticePage : Singleton<GameUINoticePage>
     {
         GameObject[] goClickObjs;
 
-        goClickObjs = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
+        goClickObjs = GameObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
 
         if (false == m_goNoticePanel.activeInHierarchy)
             return false;

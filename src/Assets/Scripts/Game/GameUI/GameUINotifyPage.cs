@@ -28,14 +28,14 @@ public class GameUINotifyPage : SingletonA<GameUINotifyPage> {
 
     public void SetNotifyText(string sNotifyText)
     {
-        GameObject   goNotifyPanel = TalraLiaObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
+        GameObject   goNotifyPanel = GameObjectManager.GetFirstChildToHaveString(m_goNotifyObject, sNotifyText);
 
         if (null == goNotifyPanel)
             return;
 
         goNotifyPanel.SetActive(true);
 
-        TalraLiaObjectManager.ChildDisable(m_goNotifyObject, goNotifyPanel.name);
+        GameObjectManager.ChildDisable(m_goNotifyObject, goNotifyPanel.name);
     }
 
     public void Close()

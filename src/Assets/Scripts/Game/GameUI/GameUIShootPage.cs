@@ -205,7 +205,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     {
         if (m_goBulletList.transform.childCount > 0)
         {
-            TalraLiaObjectManager.AllChildDestroy(m_goBulletList);
+            GameObjectManager.AllChildDestroy(m_goBulletList);
         }
 
         yield return null;
@@ -342,7 +342,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         }
 
 
-        GameObject l_goTouched = TalraLiaObjectManager.GetClickedObject2D(new Vector2(fPointX, fPointY), Camera.main);
+        GameObject l_goTouched = GameObjectManager.GetClickedObject2D(new Vector2(fPointX, fPointY), Camera.main);
 
 
         GameDataPlayer.fBulletCount++;
@@ -355,7 +355,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         {
             float fFixSize = m_tfCanvas.rect.width / Screen.width;
 
-            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fFixSize, (fPointY - Screen.height / 2) * fFixSize));
+            GameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((fPointX - Screen.width / 2) * fFixSize, (fPointY - Screen.height / 2) * fFixSize));
             l_textBulletCount = m_goBulletList.transform.GetChild(l_nBulletIndex).transform.Find("Count Text").GetComponent<Text>();
         }
         else

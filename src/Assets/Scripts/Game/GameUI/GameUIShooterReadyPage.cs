@@ -498,7 +498,7 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
 
     public bool UIOnClick(float x, float y, bool show)
     {
-		GameObject obj = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+		GameObject obj = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (!m_goShooterReadyPanel.activeInHierarchy)
             return false;

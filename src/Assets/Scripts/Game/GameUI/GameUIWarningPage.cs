@@ -84,7 +84,7 @@ public class GameUIWarningPage : Singleton<GameUIWarningPage>
     // 버튼 클릭 이벤트
     public bool UIOnClick(float x, float y)
 	{
-		GameObject obj = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x,y), Camera.main);
+		GameObject obj = GameObjectManager.GetClickedObject2D(new Vector2(x,y), Camera.main);
 
         if (!m_goWarningPanel.activeInHierarchy)
             return false;

@@ -39,7 +39,7 @@ public class AudioPlayer : SingletonA<AudioPlayer>
             audioSource.clip = audioClips[i] as AudioClip;
         }
 
-        TalraLiaObjectManager.AddChild(m_goAudioPlayer, go);
+        GameObjectManager.AddChild(m_goAudioPlayer, go);
     }
 
     public AudioSource FindAudioSource(String groupName, String soundName)

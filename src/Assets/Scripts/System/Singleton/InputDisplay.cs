@@ -27,14 +27,14 @@ public class InputDisplay : SingletonA<InputDisplay>
   
     public void Clear()
     {
-        TalraLiaObjectManager.AllChildDestroy(m_goInputDisplay);
+        GameObjectManager.AllChildDestroy(m_goInputDisplay);
     }
 
     public void Display(float fPointX, float fPointY)
     {
         m_vec.x = (fPointX - (Screen.width / 2)) * m_fScale;
         m_vec.y = (fPointY - (Screen.height / 2)) * m_fScale;
-        TalraLiaObjectManager.CreateGameObject(m_goInputDisplay, m_goBulletPrefab, m_vec);
+        GameObjectManager.CreateGameObject(m_goInputDisplay, m_goBulletPrefab, m_vec);
     }
 
     public IEnumerator HideObject(WaitForSeconds wait)

@@ -549,7 +549,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
         newObject.GetComponent<BoxCollider2D>().size = newObject.GetComponent<RectTransform>().sizeDelta;
 
 
-        newObject = TalraLiaObjectManager.AddChild(contentObject, newObject);
+        newObject = GameObjectManager.AddChild(contentObject, newObject);
 
         m_nSetting = 1;
         SettingScrollView();
@@ -578,7 +578,7 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
         newObject.GetComponent<BoxCollider2D>().size = newObject.GetComponent<RectTransform>().sizeDelta;
 
 
-        newObject = TalraLiaObjectManager.AddChild(contentObject, newObject);
+        newObject = GameObjectManager.AddChild(contentObject, newObject);
 
         m_nSetting = 1;
         SettingScrollView();
@@ -650,9 +650,9 @@ public class MHScrollViewController : SingletonA<MHScrollViewController>
         overlayObject.GetComponent<Image>().sprite = m_spriteOverlay;
         overlayObject.GetComponent<RectTransform>().sizeDelta = m_contentLayout.cellSize;
         overlayObject.SetActive(false);
-        TalraLiaObjectManager.AddChild(newObject, overlayObject);
+        GameObjectManager.AddChild(newObject, overlayObject);
 
-        newObject = TalraLiaObjectManager.AddChild(m_goContent, newObject);
+        newObject = GameObjectManager.AddChild(m_goContent, newObject);
 
         m_nSetting = 1;
         SettingScrollView();

@@ -268,7 +268,7 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
     public bool UIOnClick(float x, float y)
     {
-        GameObject clickedObject = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject clickedObject = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         if (!_objLevelSettingPanel.activeInHierarchy)
         {

@@ -181,7 +181,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
             return false;
         }
 
-        GameObject objectAtMousePosition = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject objectAtMousePosition = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
 
         SingletonA<InputDisplay>.Instance.Display(x, y);
 

@@ -253,7 +253,7 @@ public class Game07UISettingPage : Singleton<Game07UISettingPage>
         {
             return false;
         }
-        GameObject goClicked = TalraLiaObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject goClicked = GameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
         // 점으로 표시한다.
         SingletonA<InputDisplay>.Instance.Display(x, y);
 

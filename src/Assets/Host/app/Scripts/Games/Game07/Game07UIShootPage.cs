@@ -86,7 +86,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
     {
         if (m_goBulletList.transform.childCount > 0)
         {
-            TalraLiaObjectManager.AllChildDestroy(m_goBulletList);
+            GameObjectManager.AllChildDestroy(m_goBulletList);
         }
         yield return null;
     }
@@ -181,7 +181,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
         Singleton<Game07UIResultPage>.Instance.ResultReset();
 
         GameObject _goCurRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
-        TalraLiaObjectManager.ChildDisable(m_goTarget, _goCurRoundTarget.name);
+        GameObjectManager.ChildDisable(m_goTarget, _goCurRoundTarget.name);
 
         SetActive(true);
         BulletNumberUIUpdate();
@@ -247,7 +247,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
             return "";
         }
 
-        GameObject[] _goHitObjects = TalraLiaObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
+        GameObject[] _goHitObjects = GameObjectManager.GetClickedObjects2D(new Vector2(fPointX, fPointY), Camera.main);
 
         float fCanvasScale = m_tfCanvas.rect.width / Screen.width;
 
@@ -259,7 +259,7 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
 
         if (show)
         {
-            TalraLiaObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab,
+            GameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab,
                 new Vector2((fPointX - Screen.width / 2) * fCanvasScale, (fPointY - Screen.height / 2) * fCanvasScale));
 
             // 빨리 사라지기
