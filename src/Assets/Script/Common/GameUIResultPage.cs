@@ -419,8 +419,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 			Singleton<GameRankManager>.Instance.SortRank();
 			return;
 		}
-		BetterList<float[]> m_listPushData = GameDataUtil.m_listPushData;
-		JObject parameter = new JObject
+		JObject jObjectRank = new JObject
 		{
 			{
 				"name",
@@ -428,23 +427,23 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 			},
 			{
 				"time",
-				m_listPushData[0][7]
+				GameDataUtil.m_listPushData[0][7]
 			},
 			{
 				"hit",
-				m_listPushData[0][3]
+				GameDataUtil.m_listPushData[0][3]
 			},
 			{
 				"miss",
-				m_listPushData[0][4]
+				GameDataUtil.m_listPushData[0][4]
 			},
 			{
 				"penalty",
-				m_listPushData[0][2]
+				GameDataUtil.m_listPushData[0][2]
 			},
 			{
 				"bullet",
-				m_listPushData[0][3] + m_listPushData[0][4]
+				GameDataUtil.m_listPushData[0][3] + GameDataUtil.m_listPushData[0][4]
 			}
 		};
 		if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)
@@ -454,7 +453,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 				Singleton<HttpHandler>.Instance.SendDataServer("game103", GameDataUtil.m_listPushData[0][7], (int)GameDataUtil.m_listPushData[0][6],1,GameDataUtil.m_listPushData);
 			}
 		}
-		Singleton<GameRankManager>.Instance.AddRank(parameter.ToString());
+		Singleton<GameRankManager>.Instance.AddRank(jObjectRank.ToString());
 	}
 
 	private void SetTopSprite()

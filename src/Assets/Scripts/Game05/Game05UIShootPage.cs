@@ -603,7 +603,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
 
         m_nPoint = 0;
 
-        float[] naValue =
+        float[] fInfo =
         {
             nLevel,
             4,
@@ -615,7 +615,7 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
             fTotalTime,
             SingletonA<Setting>.Instance.GetValueInt("nPanelty")
         };
-        Game05DataUtil.m_listPushData.Insert(0, naValue);
+        Game05DataUtil.m_listPushData.Insert(0, fInfo);
 
         Singleton<BoxTimer>.Instance.SetUpView(false);
         m_nRet = 2;

@@ -10,17 +10,15 @@ public class PrefabTotalResultData : MonoBehaviour {
         Text[] texts = transform.GetComponentsInChildren<Text>();
         Image image = transform.Find("Thumbnail").GetComponent<Image>();
 
-        float[] tm = datas;
-
         image.sprite = img;
-        texts[0].text = tm[0] + "";
-        texts[1].text = MHTime.DisplayTime(Mathf.RoundToInt(tm[7]));
-        texts[2].text = MHTime.DisplayTime(Mathf.RoundToInt(tm[6]));
-        texts[3].text = tm[3] + "";
-        texts[4].text = tm[4] + "";
-        texts[5].text = tm[5] + "";
-        texts[6].text = string.Format("+{0}", tm[4] * tm[8]);
-        texts[7].text = string.Format("{0}x{1}", tm[8], tm[4]);
+        texts[0].text = datas[0] + "";
+        texts[1].text = MHTime.DisplayTime(Mathf.RoundToInt(datas[7]));
+        texts[2].text = MHTime.DisplayTime(Mathf.RoundToInt(datas[6]));
+        texts[3].text = datas[3] + "";
+        texts[4].text = datas[4] + "";
+        texts[5].text = datas[5] + "";
+        texts[6].text = string.Format("+{0}", datas[4] * datas[8]);
+        texts[7].text = string.Format("{0}x{1}", datas[8], datas[4]);
 
     }
 }
