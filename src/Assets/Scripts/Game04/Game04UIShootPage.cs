@@ -483,16 +483,16 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
     }
 
     private IEnumerator target_blink(GameObject target) {
-        int blink_lenth = 0;
+        int blink_length = 0;
         Color blank_color = new Color(0,0,0,0.0f);
         Color white_color = new Color(1, 1, 1, 1.0f);
 
-        while (blink_lenth < 5) {
+        while (blink_length < 5) {
             target.GetComponentInChildren<Image>().color = blank_color;
             yield return new WaitForSecondsRealtime(0.1f);
             target.GetComponentInChildren<Image>().color = white_color;
             yield return new WaitForSecondsRealtime(0.1f);
-            blink_lenth++;
+            blink_length++;
         }
 
     }

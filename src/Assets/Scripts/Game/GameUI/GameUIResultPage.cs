@@ -634,7 +634,7 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 		}
 	}
 
-    private void OnRankData(int type, int userRank, List<string[]> data, int bgindx)
+    private void OnRankData(int type, int userRank, List<string[]> data, int bgIndex)
     {
         if (data.Count == 0)
         {
@@ -642,13 +642,13 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
         }
         if (type == 0)
         {
-            this.soloBgIndex = bgindx;
+            this.soloBgIndex = bgIndex;
             this.nUserRank = userRank;
             this.soloRankData = data;
         }
         else if (type == 1)
         {
-            this.topBgIndex = bgindx;
+            this.topBgIndex = bgIndex;
             this.nUserTopRank = userRank;
             this.topRankData = data;
         }
