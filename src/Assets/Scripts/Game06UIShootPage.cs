@@ -88,7 +88,7 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
     {
         int MoSize = SingletonA<Config>.Instance.GetValueInt("nMoSize"); // 과녁크기
 
-        float ratio = (float)32 / (float)MoSize;
+        float ratio = 32f / MoSize;
         float pointsize = SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f * ratio;
         m_goBulletPrefab.transform.localScale = new Vector3(pointsize, pointsize, pointsize);
     }

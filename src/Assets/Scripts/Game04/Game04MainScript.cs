@@ -61,7 +61,7 @@ public class Game04MainScript : MonoBehaviour
 		Singleton<MHSerialInterface>.Instance.StartA();
         Singleton<MHSerialInterface>.Instance.SetCallbackTouchEnded(new MHSerialInterface.OnCallbackTouch(OnTouchesEndedPort));
         Singleton<MHSerialInterface>.Instance.SetCallbackKeypadBegan(new MHSerialInterface.OnCallbackKeypad(OnKeypadBegan));
-        AudioListener.volume = (float)SingletonA<Config>.Instance.GetValueInt("effectvolume") * 0.01f;
+        AudioListener.volume = SingletonA<Config>.Instance.GetValueInt("effectvolume") * 0.01f;
 
         Singleton<ConnectPanel>.Instance.StartA();
 		if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor)

@@ -124,8 +124,8 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
     {
         int nMoSize = SingletonA<Config>.Instance.GetValueInt("nMoSize");
 
-        float fSizeRatio = (float)32 / (float)nMoSize;
-        float fShotPointSize = (float)SingletonA<Config>.Instance.GetValueInt("shotpointsize") * (float)0.02;
+        float fSizeRatio = 32f / nMoSize;
+        float fShotPointSize = SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f;
 
 
         float fPointSize = fShotPointSize * fSizeRatio;
@@ -585,8 +585,8 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
 
         yield return new WaitForEndOfFrame();
 
-        Game04DataUtil.m_ttTexture2Ds[m_nRoundIndex] = new Texture2D((int)((float)Screen.height / 1.7777778f), Screen.height, TextureFormat.RGB24, false);
-        Game04DataUtil.m_ttTexture2Ds[m_nRoundIndex].ReadPixels(new Rect(Screen.width / 2 - (float)Screen.height / 1.7777778f / 2, 0, (float)Screen.height / 1.7777778f, Screen.height), 0, 0);
+        Game04DataUtil.m_ttTexture2Ds[m_nRoundIndex] = new Texture2D((int)(Screen.height / 1.7777778f), Screen.height, TextureFormat.RGB24, false);
+        Game04DataUtil.m_ttTexture2Ds[m_nRoundIndex].ReadPixels(new Rect(Screen.width / 2 - Screen.height / 1.7777778f / 2, 0, Screen.height / 1.7777778f, Screen.height), 0, 0);
         Game04DataUtil.m_ttTexture2Ds[m_nRoundIndex].Apply();
 
 

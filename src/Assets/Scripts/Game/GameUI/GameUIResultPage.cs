@@ -478,12 +478,12 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 			PrefabRankUnit prefabRankUnit = goRankUnit.AddComponent<PrefabRankUnit>();
 			if (i >= 3)
 			{
-				goRankUnit.transform.localPosition = new Vector3(-1.5f, 335f - (float)(i - 3) * 70f, 0f);
+				goRankUnit.transform.localPosition = new Vector3(-1.5f, 335f - (i - 3) * 70f, 0f);
 				prefabRankUnit.SetUI(null);
 			}
 			else
 			{
-				goRankUnit.transform.localPosition = new Vector3(-1.5f, 533f - (float)i * 66f, 0f);
+				goRankUnit.transform.localPosition = new Vector3(-1.5f, 533f - i * 66f, 0f);
 				prefabRankUnit.SetUI(this.m_spriteTops);
 			}
 			this.prefabRankUnits.Add(prefabRankUnit);
@@ -497,11 +497,11 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 		{
 			if (run)
 			{
-				this.prefabRankUnits[i].transform.localPosition = new Vector3(-1.5f, -196f - (float)(i - 10) * 70f, 0f);
+				this.prefabRankUnits[i].transform.localPosition = new Vector3(-1.5f, -196f - (i - 10) * 70f, 0f);
 			}
 			else
 			{
-				this.prefabRankUnits[i].transform.localPosition = new Vector3(-1.5f, 335f - (float)(i - 3) * 70f, 0f);
+				this.prefabRankUnits[i].transform.localPosition = new Vector3(-1.5f, 335f - (i - 3) * 70f, 0f);
 			}
 		}
 	}
