@@ -86,11 +86,11 @@ public class Game06UIShootPage : Singleton<Game06UIShootPage>
 
     private void ReSize()
     {
-        int MoSize = SingletonA<Config>.Instance.GetValueInt("nMoSize"); // 과녁크기
+        int nMoSize = SingletonA<Config>.Instance.GetValueInt("nMoSize"); // 과녁크기
 
-        float ratio = 32f / MoSize;
-        float pointsize = SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f * ratio;
-        m_goBulletPrefab.transform.localScale = new Vector3(pointsize, pointsize, pointsize);
+        float fSizeRatio = 32f / nMoSize;
+        float fPointSize = SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f * fSizeRatio;
+        m_goBulletPrefab.transform.localScale = new Vector3(fPointSize, fPointSize, fPointSize);
     }
 
     private void BulletAnimHide()

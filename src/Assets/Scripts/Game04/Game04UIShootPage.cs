@@ -32,10 +32,10 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
     private bool is_firstgame = true;
 
     private MovedHitEFF movedText;
-    private TextMeshProUGUI scoreBordTotal;
-    private TextMeshProUGUI scoreBordHitNumber;
-    private TextMeshProUGUI scoreBordHitNumberPre1;
-    private TextMeshProUGUI scoreBordHitNumberPre2;
+    private TextMeshProUGUI scoreBoardTotal;
+    private TextMeshProUGUI scoreBoardHitNumber;
+    private TextMeshProUGUI scoreBoardHitNumberPre1;
+    private TextMeshProUGUI scoreBoardHitNumberPre2;
     private int totalScore;
     private Color pointColor;
     private bool isMenuOn;
@@ -69,10 +69,10 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
 
         m_tfCanvas = GameObject.Find("Canvas").GetComponent<RectTransform>();
 
-        scoreBordTotal = transform.Find("ScoreCountUI").GetChild(0).GetComponent<TextMeshProUGUI>();
-        scoreBordHitNumber = transform.Find("ScoreCountUI").GetChild(1).GetComponent<TextMeshProUGUI>();
-        scoreBordHitNumberPre1 = transform.Find("ScoreCountUI").GetChild(2).GetComponent<TextMeshProUGUI>();
-        scoreBordHitNumberPre2 = transform.Find("ScoreCountUI").GetChild(3).GetComponent<TextMeshProUGUI>();
+        scoreBoardTotal = transform.Find("ScoreCountUI").GetChild(0).GetComponent<TextMeshProUGUI>();
+        scoreBoardHitNumber = transform.Find("ScoreCountUI").GetChild(1).GetComponent<TextMeshProUGUI>();
+        scoreBoardHitNumberPre1 = transform.Find("ScoreCountUI").GetChild(2).GetComponent<TextMeshProUGUI>();
+        scoreBoardHitNumberPre2 = transform.Find("ScoreCountUI").GetChild(3).GetComponent<TextMeshProUGUI>();
 
         movedText = transform.Find("HIT").GetComponent<MovedHitEFF>();
         movedText.StartA();
@@ -227,9 +227,9 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
         m_nRoundIndex = 0;
 
         totalScore = 0;
-        scoreBordTotal.text = "";
-        scoreBordHitNumberPre1.text = "";
-        scoreBordHitNumberPre2.text = "";
+        scoreBoardTotal.text = "";
+        scoreBoardHitNumberPre1.text = "";
+        scoreBoardHitNumberPre2.text = "";
 
         m_bTimeOut = false;
         pointColor = Color.red;
@@ -484,13 +484,11 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
 
     private IEnumerator target_blink(GameObject target) {
         int blink_length = 0;
-        Color blank_color = new Color(0,0,0,0.0f);
-        Color white_color = new Color(1, 1, 1, 1.0f);
 
         while (blink_length < 5) {
-            target.GetComponentInChildren<Image>().color = blank_color;
+            target.GetComponentInChildren<Image>().color = Color.clear;
             yield return new WaitForSecondsRealtime(0.1f);
-            target.GetComponentInChildren<Image>().color = white_color;
+            target.GetComponentInChildren<Image>().color = Color.white;
             yield return new WaitForSecondsRealtime(0.1f);
             blink_length++;
         }
@@ -500,18 +498,18 @@ public class Game04UIShootPage : Singleton<Game04UIShootPage>
     private void SubScore(int hitPoint) {
 
         totalScore += hitPoint;
-        scoreBordTotal.text = totalScore.ToString();
+        scoreBoardTotal.text = totalScore.ToString();
 
         
 
-        if(scoreBordHitNumberPre2.text.Equals(""))
+        if(scoreBoardHitNumberPre2.text.Equals(""))
         {
-            scoreBordHitNumberPre2.text = hitPoint.ToString();
+            scoreBoardHitNumberPre2.text = hitPoint.ToString();
             return;
         }
 
-        scoreBordHitNumberPre1.text = scoreBordHitNumberPre2.text;
-        scoreBordHitNumberPre2.text = hitPoint.ToString();
+        scoreBoardHitNumberPre1.text = scoreBoardHitNumberPre2.text;
+        scoreBoardHitNumberPre2.text = hitPoint.ToString();
 
     }
 

@@ -97,8 +97,8 @@ public class Game05UIShootPage : Singleton<Game05UIShootPage>
 
     private void ReSize()
     {
-        int width = SingletonA<Config>.Instance.GetValueInt("nMoSize");
-        float fSizeRatio = 32 / (float)width;
+        int nMoSize = SingletonA<Config>.Instance.GetValueInt("nMoSize");
+        float fSizeRatio = 32 / (float)nMoSize;
 
         float fPointSize = (SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f) * fSizeRatio;
         m_goBulletPrefab.transform.localScale = new Vector3(fPointSize, fPointSize, fPointSize);

@@ -170,10 +170,10 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     {
         // 탄삽 180712 mouse_size (21을 32로 수정)
         int mouse_size = SingletonA<Config>.Instance.GetValueInt("nMoSize");
-        float new_shotpointsize = 32f / mouse_size;
+        float fSizeRatio = 32f / mouse_size;
 
         // 탄삽 180712 weapon size
-        float fShotPointSize = SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f * new_shotpointsize;
+        float fShotPointSize = SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f * fSizeRatio;
 
         m_goBulletPrefab.transform.localScale = new Vector3(fShotPointSize, fShotPointSize, fShotPointSize);
     }

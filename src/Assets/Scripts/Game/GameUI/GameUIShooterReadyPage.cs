@@ -162,9 +162,9 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
         m_goSelectDialKey.SetActive(false);
 
         int yPos = nDialKeyIndex / 3;
-        int xpos = nDialKeyIndex % 3;
+        int xPos = nDialKeyIndex % 3;
 
-        m_goSelectDialKey.transform.localPosition = new Vector3(x[xpos], y[yPos], 0f);
+        m_goSelectDialKey.transform.localPosition = new Vector3(x[xPos], y[yPos], 0f);
         for (int i = 0; i < m_transKeys.Length; i++)
         {
             if (i == nDialKeyIndex)
