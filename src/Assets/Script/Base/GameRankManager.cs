@@ -86,17 +86,17 @@ public class GameRankManager : Singleton<GameRankManager>
 		List<string[]> list = new List<string[]>();
 		if (GameDataPlayer.bIsFail)
 		{
-			for (int j = 0; j < nShowCount; j++)
+			for (int i = 0; i < nShowCount; i++)
 			{
 				string[] item = new string[7]
 				{
-					(j + 1).ToString(),
-					jArray[j]["name"].ToString(),
-					jArray[j]["time"].ToString(),
-					jArray[j]["hit"].ToString(),
-					jArray[j]["miss"].ToString(),
-					jArray[j]["penalty"].ToString(),
-					jArray[j]["bullet"].ToString()
+					(i + 1).ToString(),
+					jArray[i]["name"].ToString(),
+					jArray[i]["time"].ToString(),
+					jArray[i]["hit"].ToString(),
+					jArray[i]["miss"].ToString(),
+					jArray[i]["penalty"].ToString(),
+					jArray[i]["bullet"].ToString()
 				};
 				list.Add(item);
 			}
@@ -104,33 +104,33 @@ public class GameRankManager : Singleton<GameRankManager>
 		}
 		else if (nUserIndex > 12)
 		{
-			for (int k = 0; k < 10; k++)
+			for (int i = 0; i < 10; i++)
 			{
-				string[] item2 = new string[7]
+				string[] item = new string[7]
 				{
-					(k + 1).ToString(),
-					jArray[k]["name"].ToString(),
-					jArray[k]["time"].ToString(),
-					jArray[k]["hit"].ToString(),
-					jArray[k]["miss"].ToString(),
-					jArray[k]["penalty"].ToString(),
-					jArray[k]["bullet"].ToString()
+					(i + 1).ToString(),
+					jArray[i]["name"].ToString(),
+					jArray[i]["time"].ToString(),
+					jArray[i]["hit"].ToString(),
+					jArray[i]["miss"].ToString(),
+					jArray[i]["penalty"].ToString(),
+					jArray[i]["bullet"].ToString()
 				};
-				list.Add(item2);
+				list.Add(item);
 			}
-			for (int l = nUserIndex - 2; l < nUserIndex + 1; l++)
+			for (int i = nUserIndex - 2; i < nUserIndex + 1; i++)
 			{
-				string[] item3 = new string[7]
+				string[] item = new string[7]
 				{
-					(l + 1).ToString(),
-					jArray[l]["name"].ToString(),
-					jArray[l]["time"].ToString(),
-					jArray[l]["hit"].ToString(),
-					jArray[l]["miss"].ToString(),
-					jArray[l]["penalty"].ToString(),
-					jArray[l]["bullet"].ToString()
+					(i + 1).ToString(),
+					jArray[i]["name"].ToString(),
+					jArray[i]["time"].ToString(),
+					jArray[i]["hit"].ToString(),
+					jArray[i]["miss"].ToString(),
+					jArray[i]["penalty"].ToString(),
+					jArray[i]["bullet"].ToString()
 				};
-				list.Add(item3);
+				list.Add(item);
 			}
 			int nAfterEnd = 1;
 			if (jArray.Count > nUserIndex + 2)
@@ -143,10 +143,10 @@ public class GameRankManager : Singleton<GameRankManager>
 			}
 			try
 			{
-				for (int m = 1; m < nAfterEnd; m++)
+				for (int i = 1; i < nAfterEnd; i++)
 				{
-					int nRow = nUserIndex + m;
-					string[] item4 = new string[7]
+					int nRow = nUserIndex + i;
+					string[] item = new string[7]
 					{
 						(nRow + 1).ToString(),
 						jArray[nRow]["name"].ToString(),
@@ -156,7 +156,7 @@ public class GameRankManager : Singleton<GameRankManager>
 						jArray[nRow]["penalty"].ToString(),
 						jArray[nRow]["bullet"].ToString()
 					};
-					list.Add(item4);
+					list.Add(item);
 				}
 			}
 			catch (Exception ex)
@@ -169,19 +169,19 @@ public class GameRankManager : Singleton<GameRankManager>
 		}
 		else
 		{
-			for (int n = 0; n < nShowCount; n++)
+			for (int i = 0; i < nShowCount; i++)
 			{
-				string[] item5 = new string[7]
+				string[] item = new string[7]
 				{
-					(n + 1).ToString(),
-					jArray[n]["name"].ToString(),
-					jArray[n]["time"].ToString(),
-					jArray[n]["hit"].ToString(),
-					jArray[n]["miss"].ToString(),
-					jArray[n]["penalty"].ToString(),
-					jArray[n]["bullet"].ToString()
+					(i + 1).ToString(),
+					jArray[i]["name"].ToString(),
+					jArray[i]["time"].ToString(),
+					jArray[i]["hit"].ToString(),
+					jArray[i]["miss"].ToString(),
+					jArray[i]["penalty"].ToString(),
+					jArray[i]["bullet"].ToString()
 				};
-				list.Add(item5);
+				list.Add(item);
 			}
 			this.OnRankDataChanged.Invoke(type, nUserIndex + 1, list, 0);
 		}

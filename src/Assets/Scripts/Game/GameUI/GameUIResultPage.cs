@@ -542,16 +542,16 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 				}
 				else if (this.soloBgIndex == 1)
 				{
-					for (int j = 0; j < this.soloRankData.Count; j++)
+					for (int i = 0; i < this.soloRankData.Count; i++)
 					{
-						this.prefabRankUnits[j].SetText(this.soloRankData[j]);
-						if (j < 3)
+						this.prefabRankUnits[i].SetText(this.soloRankData[i]);
+						if (i < 3)
 						{
-							this.prefabRankUnits[j].SetTopBackground(j);
+							this.prefabRankUnits[i].SetTopBackground(i);
 						}
-						if (j == 9)
+						if (i == 9)
 						{
-							this.prefabRankUnits[j].HideLine();
+							this.prefabRankUnits[i].HideLine();
 						}
 					}
 					this.prefabRankUnits[12].SelectUserData();
@@ -574,12 +574,12 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 				}
 				if (this.topBgIndex == 0)
 				{
-					for (int k = 0; k < this.topRankData.Count; k++)
+					for (int i = 0; i < this.topRankData.Count; i++)
 					{
-						this.prefabRankUnits[k].SetText(this.topRankData[k]);
-						if (k < 3)
+						this.prefabRankUnits[i].SetText(this.topRankData[i]);
+						if (i < 3)
 						{
-							this.prefabRankUnits[k].SetTopBackground(k);
+							this.prefabRankUnits[i].SetTopBackground(i);
 						}
 					}
 					if (this.nUserTopRank < 0)
@@ -596,16 +596,16 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 				}
 				else if (this.topBgIndex == 1)
 				{
-					for (int l = 0; l < this.topRankData.Count; l++)
+					for (int i = 0; i < this.topRankData.Count; i++)
 					{
-						this.prefabRankUnits[l].SetText(this.topRankData[l]);
-						if (l < 3)
+						this.prefabRankUnits[i].SetText(this.topRankData[i]);
+						if (i < 3)
 						{
-							this.prefabRankUnits[l].SetTopBackground(l);
+							this.prefabRankUnits[i].SetTopBackground(i);
 						}
-						if (l == 9)
+						if (i == 9)
 						{
-							this.prefabRankUnits[l].HideLine();
+							this.prefabRankUnits[i].HideLine();
 						}
 					}
 					this.prefabRankUnits[12].SelectUserData();
