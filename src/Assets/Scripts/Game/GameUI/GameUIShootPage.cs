@@ -712,10 +712,10 @@ private IEnumerator LimitOverCheck()
     private void NextRoundTargetShow()
     {
         m_bIsRound = true;
-        GameObject l_go1 = m_goTarget.transform.GetChild(m_nRoundIndex - 1).gameObject;
-        GameObject l_go2 = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
-        l_go1.SetActive(false);
-        l_go2.SetActive(true);
+        GameObject l_goRoundTargetPrev = m_goTarget.transform.GetChild(m_nRoundIndex - 1).gameObject;
+        GameObject l_goRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
+        l_goRoundTargetPrev.SetActive(false);
+        l_goRoundTarget.SetActive(true);
 
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
