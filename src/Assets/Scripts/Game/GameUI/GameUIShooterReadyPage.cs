@@ -355,10 +355,10 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
             m_inputfieldUserName.onEndEdit.AddListener(OnInputEnd);
     }
 
-    private void OnInputChange(string arg0)
+    private void OnInputChange(string name)
     {
         stringBuilder.Clear();
-        stringBuilder.Append(arg0);
+        stringBuilder.Append(name);
         if (stringBuilder.Length > 0)
         {
             int index = stringBuilder.Length - 1;
@@ -371,17 +371,17 @@ public class GameUIShooterReadyPage : Singleton<GameUIShooterReadyPage>
         {
             InputUserText.text = "";
         }
-        if (arg0.Contains("\n"))
+        if (name.Contains("\n"))
         {
-            arg0 = arg0.Replace("\n", "");
-            OnInputEnd(arg0);
+            name = name.Replace("\n", "");
+            OnInputEnd(name);
         }
     }
     
-    private void OnInputName(string arg0)
+    private void OnInputName(string name)
     {
-        arg0 = arg0.Replace("\n", "");
-        OnInputEnd(arg0);
+        name = name.Replace("\n", "");
+        OnInputEnd(name);
     }
 
     private void OnInputEnd(string name)
