@@ -144,9 +144,9 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
         }
     }
 
-    public void RangeUpdate(int v)
+    public void RangeUpdate(int _nIndex)
     {
-        prefabSettingLevelDatas[v].SetRangeUpdate();
+        prefabSettingLevelDatas[_nIndex].SetRangeUpdate();
     }
     
     private void UpValueUpdate()

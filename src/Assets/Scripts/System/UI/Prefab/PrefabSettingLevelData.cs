@@ -274,8 +274,8 @@ public class PrefabSettingLevelData : MonoBehaviour
         }
     }
 
-    public void SetActive(bool v)
+    public void SetActive(bool _bIsActive)
     {
-        gameObject.SetActive(v);
+        gameObject.SetActive(_bIsActive);
     }
 }
