@@ -91,11 +91,11 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
     /// <summary>
     /// 결과끊기실행
     /// </summary>
-    public void StartShow(int a = 0)
+    public void StartShow(int nDataIndex = 0)
     {
         m_nRet = 0;
         SetActive(true);
-        ResultShow(a);
+        ResultShow(nDataIndex);
         InputDisplay.Instance.Clear();
         if (itemTransform.childCount < 18)
         {
@@ -113,7 +113,7 @@ public class Game07UIResultPage : Singleton<Game07UIResultPage>
     /// <summary>
     /// 게임오버 결과창 초기화
     /// </summary>
-    public void ResultShow(int a)
+    public void ResultShow(int nDataIndex)
     {
         m_transBackImage.localRotation = zeroQuaternion;                    //화살표 각도 0
         nSelectIndex = 1;                                                   //선택 재시작 아이템 다시해

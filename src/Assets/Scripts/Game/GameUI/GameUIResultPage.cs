@@ -138,12 +138,12 @@ public class GameUIResultPage : Singleton<GameUIResultPage>
 		this.m_nRet = 0;
 	}
 
-	public void StartShow(int a = 0)
+	public void StartShow(int nDataIndex = 0)
 	{
-		ResultShow(a);
+		ResultShow(nDataIndex);
 	}
 
-	public void ResultShow(int a)
+	public void ResultShow(int nDataIndex)
 	{
 		this.m_nRet = 0;
 		this.SetActive(true, false);

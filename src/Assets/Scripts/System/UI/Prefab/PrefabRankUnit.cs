@@ -56,9 +56,9 @@ public class PrefabRankUnit : MonoBehaviour
         }
     }
 
-    public void SetTopBackground(int k)
+    public void SetTopBackground(int nIndex)
     {
-        if (k == 0)
+        if (nIndex == 0)
         {
             transBest.gameObject.SetActive(true);
             if (coBestAction != null)
