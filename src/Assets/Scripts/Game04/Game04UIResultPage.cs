@@ -95,7 +95,7 @@ public class Game04UIResultPage : SingletonA<Game04UIResultPage>
         //처음 View에서 endgame
         if (m_nRet == 5)
         {
-            RaycastHit2D[] raycastAll = Physics2D.RaycastAll((Vector2)Camera.main.ScreenToWorldPoint(new Vector2(x, y)), Vector2.zero, 0f);
+            RaycastHit2D[] raycastAll = Physics2D.RaycastAll(Camera.main.ScreenToWorldPoint(new Vector2(x, y)), Vector2.zero, 0f);
             if (raycastAll == null) return false;
             for (int i = 0; i < raycastAll.Length; i++)
             {
