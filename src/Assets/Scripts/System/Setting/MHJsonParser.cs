@@ -46,7 +46,7 @@ public class MHJsonParser : SingletonA<MHJsonParser>
         return ToDouble(GetJsonObject(json, key));
     }
 
-    public float GetfloatValue(JsonObject json, string key)
+    public float GetFloatValue(JsonObject json, string key)
     {
         return (float)GetDoubleValue(json, key);
     }

@@ -94,7 +94,7 @@ public class Setting : SingletonA<Setting>
 
     public float GetValueFloat(string key)
     {
-        return SingletonA<MHJsonParser>.Instance.GetfloatValue(m_json, key);
+        return SingletonA<MHJsonParser>.Instance.GetFloatValue(m_json, key);
     }
 
     public float GetValueFloat(string key, int nIdx)
