@@ -62,9 +62,9 @@ public class PrefabMissionBlock : MonoBehaviour
         imageChar.gameObject.SetActive(false);
     }
 
-    public void OnHitIndex(int i)
+    public void OnHitIndex(int nIndex)
     {
-        nHitIndex = i;
+        nHitIndex = nIndex;
     }
 
     internal void OnHitChar(char cChar)
