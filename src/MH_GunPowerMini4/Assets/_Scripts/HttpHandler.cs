@@ -155,7 +155,7 @@ public class HttpHandler : Singleton<HttpHandler>
     public void ReadCount()
     {
         string filePath = $"{PATH}{FILE}";
-        jObject = MHJsonParser.Instance.parse(GPHttp.GetGameInformation(filePath));
+        jObject = MHJsonParser.Instance.Parse(GPHttp.GetGameInformation(filePath));
         playCount = MHJsonParser.Instance.GetIntegerValue(jObject, "playCount");
 
         var pcb = MHJsonParser.Instance.GetStringValue(jObject, "pcbNO");
@@ -238,7 +238,7 @@ public class HttpHandler : Singleton<HttpHandler>
         };
 
         GPHttp.WriteGameData(logData.ToString());
-        _tempJsonG = MHJsonParser.Instance.parse(logData.ToString()) as JsonObjectCollection;
+        _tempJsonG = MHJsonParser.Instance.Parse(logData.ToString()) as JsonObjectCollection;
 
         logData.RemoveAt(6);
         logData.RemoveAt(6);
@@ -247,7 +247,7 @@ public class HttpHandler : Singleton<HttpHandler>
         logData.Add(new JsonNumericValue("counting", counting));
 
         GPHttp.WriteCountingData(logData.ToString());
-        _tempJsonC = MHJsonParser.Instance.parse(logData.ToString()) as JsonObjectCollection;
+        _tempJsonC = MHJsonParser.Instance.Parse(logData.ToString()) as JsonObjectCollection;
 
         logData.Clear();
     }
@@ -276,7 +276,7 @@ public class HttpHandler : Singleton<HttpHandler>
         }
         if (File.Exists(filePath))
         {
-            jGameObject = MHJsonParser.Instance.parse(GPHttp.GetGameInformation(filePath));
+            jGameObject = MHJsonParser.Instance.Parse(GPHttp.GetGameInformation(filePath));
             JsonObjectCollection jOCollection = jGameObject as JsonObjectCollection;
             jGameArray = jOCollection["gd"] as JsonArrayCollection;
             jCalArray = jOCollection["ca"] as JsonArrayCollection;

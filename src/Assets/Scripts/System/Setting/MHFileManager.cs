@@ -114,6 +114,6 @@ public static class MHFileManager
             return null;
         }
 
-        return SingletonA<MHJsonParser>.Instance.parse(File.ReadAllText(path));
+        return SingletonA<MHJsonParser>.Instance.Parse(File.ReadAllText(path));
     }
 }

@@ -12,7 +12,7 @@ public class MHJsonParser : SingletonA<MHJsonParser>
     }
 
     // Null or blank text gives null; text that is not JSON throws System.Text.Json.JsonException.
-    public JsonObject parse(string text)
+    public JsonObject Parse(string text)
     {
         return new JsonTextParser().Parse(text);
     }
