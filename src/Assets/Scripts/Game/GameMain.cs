@@ -10,7 +10,7 @@ public class GameMainScript : MonoBehaviour
     public static readonly String strProcess = "GPCalculate";  
 
     public static GAME_STATE eGAME_STATE;
-    private Boolean bIsInstallBootCheck = false;
+    private bool bIsInstallBootCheck = false;
     
     [SerializeField]
     private GameObject cursorObj;

@@ -4,28 +4,28 @@ using UnityEngine;
 public class GameDataPlayer
 {
     internal static String strName = "GUEST";
-    internal static Boolean bIsPlay = true;
+    internal static bool bIsPlay = true;
 
-    public static Single fBulletCount;
-    public static Single fHitBullet;
-    public static Single fMissBullet;
-    public static Single fMouseBulletCount;
-    public static Boolean bIsHit;
+    public static float fBulletCount;
+    public static float fHitBullet;
+    public static float fMissBullet;
+    public static float fMouseBulletCount;
+    public static bool bIsHit;
 
     // 게임 시작전 설정 값
-    public static Single fTotalTime;
+    public static float fTotalTime;
 
     //  게임플레이 중에 저장 .. 
-    public static Single fLevel;
-    public static Single fTotalBulletCount;
-    public static Single fTotalHitBullet;
-    public static Single fTotalMissBullet;
+    public static float fLevel;
+    public static float fTotalBulletCount;
+    public static float fTotalHitBullet;
+    public static float fTotalMissBullet;
 
     public static int nBestShootNum = 1;
     public static DateTime tTimeOfShoot;
     public static DateTime tLastShootTime;
-    public static Single fShootTimeInterval;
-    public static Single fBestTimeInterval;
+    public static float fShootTimeInterval;
+    public static float fBestTimeInterval;
     public static int nComboHit;
 
     public static void ResetNowData()
@@ -46,5 +46,5 @@ public class GameDataPlayer
         bIsFail = false;
     }
 
-    internal static Boolean bIsFail;
+    internal static bool bIsFail;
 }

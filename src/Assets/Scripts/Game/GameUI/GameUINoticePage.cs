@@ -73,7 +73,7 @@ public class GameUINoticePage : Singleton<GameUINoticePage>
         vector3ContentMove = new Vector3(0f, 60f, 0f);
     }
 
-    public void SetActive(Boolean isActive)
+    public void SetActive(bool isActive)
     {
         SingletonA<InputDisplay>.Instance.Clear();
 
