@@ -481,16 +481,8 @@ public class FMath : SingletonA<FMath>
     }
 
 
-    double[] FindCircleCircleIntersections(double[] a, double p)
+    double[] FindCircleCircleIntersections(double[] r, double p)
     {
-        double[] r = a;
-
-        double _sw1 = _swp;
-        double _sh1 = _shp;
-
-        double _sww = _sw;
-        double _shh = _sh;
-
         double r0_0 = r[0] * r[0];
         double r2_2 = r[2] * r[2];
         double c0_0 = r[1] * r[1];
@@ -508,8 +500,8 @@ public class FMath : SingletonA<FMath>
         double _cx;
 
         //ad
-        _cx = r0_0 - d3_3 + _sw1;
-        _t1 = _sww * 2;
+        _cx = r0_0 - d3_3 + _swp;
+        _t1 = _sw * 2;
         _t2 = _cx / _t1;
         x = Math.Sqrt(Math.Abs(r0_0 - (_t2 * _t2)));
         y = x;
@@ -521,12 +513,12 @@ public class FMath : SingletonA<FMath>
         y = 0;
 
         //cb
-        _cx = c0_0 - r2_2 + _sw1;
-        _t1 = _sww * 2;
+        _cx = c0_0 - r2_2 + _swp;
+        _t1 = _sw * 2;
         _t2 = _cx / _t1;
         y = Math.Sqrt(Math.Abs(c0_0 - (_t2 * _t2)));
         _dt[2] = Math.Abs(_t2);
-        _dt[3] = Math.Abs(_shh - y);
+        _dt[3] = Math.Abs(_sh - y);
 
         _t1 = 0;
         _t2 = 0;
@@ -534,8 +526,8 @@ public class FMath : SingletonA<FMath>
         y = 0;
 
         //ab
-        _cx = r0_0 - c0_0 + _sh1;
-        _t1 = _shh * 2;
+        _cx = r0_0 - c0_0 + _shp;
+        _t1 = _sh * 2;
         _t2 = _cx / _t1;
         y = Math.Sqrt(Math.Abs(r0_0 - (_t2 * _t2)));
         _dt[4] = Math.Abs(y);
@@ -547,8 +539,8 @@ public class FMath : SingletonA<FMath>
         y = 0;
 
         //cd
-        _cx = d3_3 - r2_2 + _sh1;
-        _t1 = _shh * 2;
+        _cx = d3_3 - r2_2 + _shp;
+        _t1 = _sh * 2;
         _t2 = _cx / _t1;
         x = Math.Sqrt(Math.Abs(d3_3 - (_t2 * _t2)));
         y = _sw - x;
