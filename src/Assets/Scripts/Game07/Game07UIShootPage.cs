@@ -180,8 +180,8 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
         Game07DataPlayer.ResetTotalData();
         Singleton<Game07UIResultPage>.Instance.ResultReset();
 
-        GameObject _goCurRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
-        GameObjectManager.ChildDisable(m_goTarget, _goCurRoundTarget.name);
+        GameObject goCurRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
+        GameObjectManager.ChildDisable(m_goTarget, goCurRoundTarget.name);
 
         SetActive(true);
         BulletNumberUIUpdate();
@@ -459,11 +459,11 @@ public class Game07UIShootPage : Singleton<Game07UIShootPage>
     private void NextRoundTargetShow()
     {
         m_bIsRound = true;
-        GameObject _goCurRoundTargetPrev = m_goTarget.transform.GetChild(m_nRoundIndex - 1).gameObject;
-        GameObject _goCurRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
+        GameObject goPrevRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex - 1).gameObject;
+        GameObject goCurRoundTarget = m_goTarget.transform.GetChild(m_nRoundIndex).gameObject;
 
-        _goCurRoundTargetPrev.SetActive(false);
-        _goCurRoundTarget.SetActive(true);
+        goPrevRoundTarget.SetActive(false);
+        goCurRoundTarget.SetActive(true);
 
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nRoundIndex))
         {
